@@ -17,6 +17,10 @@ namespace PTTools
     /// </summary>
     public class TaobaoTools : BaseToolsCls, I_PtTools
     {
+        public Dictionary<string, string> Get_ItemInfoByGoodID(string GoodID)
+        {
+            throw new NotSupportedException();
+        }
 
         #region 基本操作
         //保存所有类别对应TaoBaoModel.PageDataCls对象的字典

@@ -9,6 +9,31 @@ namespace PTTools
     /// </summary>
     public class TianMaoTools : PTTools.BaseToolsCls, I_PtTools
     {
+        public Dictionary<string, string> Get_Brands(string CategoryID)
+        {
+            throw new NotSupportedException();
+        }
+
+        public Category_List Get_Category()
+        {
+            throw new NotSupportedException();
+        }
+
+        public Category_List Get_Category(string cateID)
+        {
+            throw new NotSupportedException();
+        }
+
+        public Dictionary<string, string> Get_ItemInfoByGoodID(string GoodID)
+        {
+            throw new NotSupportedException();
+        }
+
+        public string Login(string uName, string passwd)
+        {
+            throw new NotSupportedException();
+        }
+
         #region 根据商品链接取得商品详细信息
         /// <summary>
         /// 根据商品链接取得商品详细信息
