@@ -1,0 +1,43 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Windows.Forms;
+using TianMaoTaoBao_WholePage.common;
+
+namespace TianMaoTaoBao_WholePage
+{
+    /// <summary>
+    /// 采购详情：命令行给出的店铺（Program.dp_bh = Mallid）的订单及其采购信息，只读
+    /// </summary>
+    public partial class CaigouXiangqing : Form
+    {
+        private string Order_Db = Directory.GetCurrentDirectory() + "\\Order.sqlite";
+
+        public CaigouXiangqing()
+        {
+            InitializeComponent();
+        }
+
+        private void CaigouXiangqing_Load(object sender, EventArgs e)
+        {
+            try
+            {
+                DataTable dt = common.SQLiteHelper.QueryData("select OrderNo,GoodsName,BuyOrderNo,PurchasingAccount,PurchasingPrice,PurchasingState,PurchasingTime,Mallid from Order_Info", Order_Db);
+                // Only the given shop's rows are kept.
+                foreach (DataRow row in dt.Select())
+                {
+                    if (row["Mallid"].ToString() != Program.dp_bh)
+                    {
+                        dt.Rows.Remove(row);
+                    }
+                }
+                dt.Columns.Remove("Mallid");
+                dataGridView1.DataSource = dt;
+            }
+            catch (Exception ee)
+            {
+                Helper.Write_txt(Directory.GetCurrentDirectory() + "\\WuLiuErrorRecordLog.txt", ee.Message + "\r\n" + "---------------------------------" + "\r\n" + ee.StackTrace + "\r\n" + "---------------------------------" + "\r\n", 1);
+            }
+        }
+    }
+}
