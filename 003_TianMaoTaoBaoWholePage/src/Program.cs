@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
+using PTTools.Model;
 using TianMaoTaoBao_WholePage.common;
 
 namespace TianMaoTaoBao_WholePage

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace TianMaoTaoBao_WholePage.common
 {
-    public class BaseTools
+    public class BaseTools : PTTools.BaseTools
     {
         private static DateTime dt = DateTime.MinValue;
 
