@@ -19,25 +19,33 @@ namespace Example
         static int Main(string[] args)
         {
             Dictionary<string, string> info;
-            if (args.Length == 1)
+            try
             {
-                info = new PTCommonTools().Get_ItemInfo(args[0], 0, 1, 1, 1, "");
-            }
-            else if (args.Length == 2 || args.Length == 3)
-            {
-                I_PtTools pt = PTCommonTools.getPT(args[0]);
-                if (pt == null)
+                if (args.Length == 1)
                 {
-                    Console.Error.WriteLine("unknown site: " + args[0]);
-                    return 1;
+                    info = new PTCommonTools().Get_ItemInfo(args[0], 0, 1, 1, 1, "");
                 }
-                Encoding enc = args.Length == 3 ? Encoding.GetEncoding(args[2]) : Encoding.UTF8;
-                info = pt.Get_ItemInfo(File.ReadAllText(args[1], enc), 1, 1, 1);
+                else if (args.Length == 2 || args.Length == 3)
+                {
+                    I_PtTools pt = PTCommonTools.getPT(args[0]);
+                    if (pt == null)
+                    {
+                        Console.Error.WriteLine("unknown site: " + args[0]);
+                        return 1;
+                    }
+                    Encoding enc = args.Length == 3 ? Encoding.GetEncoding(args[2]) : Encoding.UTF8;
+                    info = pt.Get_ItemInfo(File.ReadAllText(args[1], enc), 1, 1, 1);
+                }
+                else
+                {
+                    Console.Error.WriteLine("usage: Example <product link> | Example <site> <saved page> [encoding]");
+                    return 2;
+                }
             }
-            else
+            catch (Exception ex)
             {
-                Console.Error.WriteLine("usage: Example <product link> | Example <site> <saved page> [encoding]");
-                return 2;
+                Console.Error.WriteLine(ex.Message);
+                return 1;
             }
             if (info == null)
             {
@@ -48,6 +56,10 @@ namespace Example
             foreach (KeyValuePair<string, string> kv in info)
             {
                 string v = (kv.Value ?? "").Replace("\r", "").Replace("\n", "");
+                if (v.EndsWith("*M*-*FG2*"))
+                {
+                    v = v.Substring(0, v.Length - 9);
+                }
                 Console.WriteLine(kv.Key + ": " + v.Replace("*M*-*FG2*", Environment.NewLine + "    ").Replace("*M*-*FG3*", " | "));
             }
             return 0;
