@@ -47,6 +47,30 @@ namespace Tests
                 "<div class=\"smallImg\"><img id='https://img.h/1.jpg'></div><p>选择颜色</p><a text=\"红\" originaladdress='http://img.h/red.jpg'></a>" +
                 "<p>选择尺码</p><a sizevalue=\"S\"></a><a sizevalue=\"S\"></a>立即购买</a>",
                 "女装A", "79", "http://img.h/1.jpg", new[] { "红|S|79|99" } };
+            yield return new object[] { "xingfujie",
+                "<title>T恤X - 幸福街</title><span>货号：X-1</span><em>￥</em>39<!-- img list --><a href=\"http://img03.x/1_750x750.jpg\">下载记录</a>" +
+                "alt=\"风险提示：发货请找代发，私下交易有风险\"><p style=\"font-size:15px;\">好</p><div id=\"productmemo\"><li>尺码信息：<span>S;M</span><p>颜色分类：<b>黑 白</b>",
+                "T恤X", "39", "http://img03.x/1_750x750.jpg", new[] { "黑|S|39|39", "黑|M|39|39", "白|S|39|39", "白|M|39|39" } };
+            yield return new object[] { "go22mm",
+                "<title>凉鞋G-go2</title><meta property=\"og:product:price\" content=\"45\"/><div class=\"small-img-list\"><img src=\"http://img.g/1_220.jpg\"></div>" +
+                "<ul class=\"properties-box\"><li title=\"36\"></li><li title=\"37\"></li></ul><ul class=\"properties-box-c\"><li title=\"白\"></li></ul>",
+                "凉鞋G", "45", "http://img.g/1_750.jpg", new[] { "白|36|45|45", "白|37|45|45" } };
+            yield return new object[] { "mmgg",
+                "<h1>毛衣M</h1><span class=\"mprice\">66</span><ul class=\"box_input_img\"><img src=\"https://img.m/1.jpg\"></ul>" +
+                "<div>尺码：</div><div><span>F</span></div><div>颜色分类：</div><div><span>灰</span></div>",
+                "毛衣M", "66", "http://img.m/1.jpg", new[] { "灰|F|66|66" } };
+            yield return new object[] { "zhe800",
+                "<h1>围巾Z</h1>js_org_price\">&yen;<i>50</i> minprice=\"30\" <li class='cur'><img bigimage-data=\"//img.z/1_400x.jpg\"></ul>" +
+                "<dl class=\"size clear\"><li title=\"均码\"></li></ul><dl class=\"color clear\"><li title=\"灰\" style=\"background:url(//img.z/c_33x33.jpg)\"></li></ul>",
+                "围巾Z", "30", "http://img.z/1_750x.jpg", new[] { "灰|均码|30|50" } };
+            yield return new object[] { "3e3e",
+                "<title>童裙E-童装批发采购_生意网</title><meta property=\"og:product:price\" content=\"25\"><ul class=\"small-img-list\"><img src=\"http://img.e/1_220.jpg\"></ul>" +
+                "<span>身高</span><li>110</li></ul><span>颜色</span><li>粉</li></ul>",
+                "童裙E", "25", "http://img.e/1_750.jpg", new[] { "粉|110|25|25" } };
+            yield return new object[] { "wbssfs",
+                "<title>卫衣W_我本时尚</title>￥<span style=\"font-size:16px;\">77</span>左图开始--><img src=\"upfile/1.jpg\">左图结束-->" +
+                "尺码：<td width=\"30%\" style=\"font-size:16px;\">XL&nbsp;订购量：\">会员资格审核通过后方可进行购物颜色：<input name='yanse' value='绿'></tr>",
+                "卫衣W", "77", "http://www.wbssfs.com/upfile/1.jpg", new[] { "绿|XL|77|77" } };
         }
 
         [Theory]
@@ -61,6 +85,68 @@ namespace Tests
                 .Select(r => r.Split(new[] { FG3 }, StringSplitOptions.None)).ToArray();
             Assert.Equal(rows, sku.Select(f => f[1] + "|" + f[2] + "|" + f[4] + "|" + f[5]).ToArray());
             Assert.All(sku, f => Assert.Equal(9, f.Length));
+        }
+
+        [Fact]
+        public void Link_dispatch_refuses_sites_for_softtype_1_and_throws_on_unsupported_links()
+        {
+            PTCommonTools pt = new PTCommonTools();
+            Assert.Null(pt.Get_ItemInfo("https://shop.mogujie.com/detail/1", 1, 1, 1, 1, "1"));
+            Assert.Null(pt.Get_ItemInfo("http://www.zhe800.com/deal/1", 1, 1, 1, 1, "1"));
+            Exception ex = Assert.Throws<Exception>(() => pt.Get_ItemInfo("https://example.com/item/1", 1, 1, 1, 1, "0"));
+            Assert.Contains("暂时不支持", ex.Message);
+        }
+
+        [Fact]
+        public void FillSKUData_shows_rows_and_reports_a_short_row()
+        {
+            PTCommonTools pt = new PTCommonTools();
+            DataGridView dgv = new DataGridView();
+            string rows = string.Join(FG3, "1", "红", "L", "http://p/r.jpg", "19.90", "25.90", "5", "A1", "1") + FG2 + "\r\n"
+                + string.Join(FG3, "2", "蓝", "M", "--", "19.90", "25.90", "0", "--", "1") + FG2 + "\r\n";
+            Assert.True(pt.FillSKUData(dgv, rows));
+            Assert.Equal(2, dgv.Rows.Count - (dgv.AllowUserToAddRows ? 1 : 0));
+            Assert.Equal(new object[] { "有", "红", "L", "19.90", "5", "A1" }, dgv.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
+            Assert.Equal(new object[] { "无", "蓝", "M", "19.90", "0", "" }, dgv.Rows[1].Cells.Cast<DataGridViewCell>().Select(c => c.Value));
+            Assert.False(pt.FillSKUData(dgv, "1" + FG3 + "红" + FG3 + "L" + FG2));
+        }
+
+        [Fact]
+        public void Category_path_joins_titles_from_the_root()
+        {
+            Category a = new Category { Tilte = "女装" };
+            Category b = new Category { Tilte = "裙子", ParentCategory = a };
+            Category c = new Category { Tilte = "连衣裙", ParentCategory = b };
+            Assert.Equal("女装|裙子|连衣裙", c.getPath());
+            Assert.Equal("女装", a.getPath());
+        }
+
+        [Fact]
+        public void BindingLogin_saves_the_encoded_account_that_AppInfo_loads()
+        {
+            string file = Path.Combine(Application.StartupPath, "PT_AppInfo.ast");
+            try
+            {
+                Assert.True(new PTCommonTools().BindingLogin("张 三", "p&w"));
+                AppInfo info = AppInfo.Load();
+                Assert.Equal("%e5%bc%a0+%e4%b8%89", info.BindLoginName);
+                Assert.Equal("p%26w", info.BindLonginPwd);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+            Assert.Equal("", AppInfo.Load().BindLoginName);
+        }
+
+        [Fact]
+        public void AppLog_writes_the_entry_to_the_dated_log_file()
+        {
+            DateTime now = DateTime.Now;
+            string file = Path.Combine(Application.StartupPath, "Log", now.Year + "_" + now.Month, "AppLog_unit_" + now.Day + ".txt");
+            File.Delete(file);
+            TalleRa.AppLog.Log("unit", "采集商品源码 hello");
+            Assert.Contains("采集商品源码 hello", File.ReadAllText(file));
         }
     }
 }
