@@ -62,8 +62,8 @@ namespace PTTools
         public List<string> GetSkuMapStr(List<string> sizes, List<string> colors, List<string> colorPics, string price1, string price2)
         {
             string FG3 = "*M*-*FG3*";
-            List<string> sizeList = sizes != null && sizes.Count > 0 ? sizes : new List<string> { "--" };
-            List<string> colorList = colors != null && colors.Count > 0 ? colors : new List<string> { "--" };
+            List<string> sizeList = NonBlank(sizes);
+            List<string> colorList = NonBlank(colors);
             string price = string.IsNullOrEmpty(price1) ? price2 : price1;
             string orgPrice = !string.IsNullOrEmpty(price1) && !string.IsNullOrEmpty(price2) ? price2 : price;
             price = string.IsNullOrEmpty(price) ? "--" : price;
@@ -71,19 +71,24 @@ namespace PTTools
             List<string> rows = new List<string>();
             for (int c = 0; c < colorList.Count; c++)
             {
-                string pic = colorPics != null && c < colorPics.Count && !string.IsNullOrEmpty(colorPics[c]) ? colorPics[c] : "--";
+                int n = colors == null ? -1 : colors.IndexOf(colorList[c]);
+                string pic = colorPics != null && n >= 0 && n < colorPics.Count && !string.IsNullOrEmpty(colorPics[n]) ? colorPics[n] : "--";
                 foreach (string size in sizeList)
                 {
-                    rows.Add((rows.Count + 1) + FG3 + Field(colorList[c]) + FG3 + Field(size) + FG3 + pic + FG3
+                    rows.Add((rows.Count + 1) + FG3 + colorList[c].Trim() + FG3 + size.Trim() + FG3 + pic + FG3
                         + price + FG3 + orgPrice + FG3 + "--" + FG3 + "--" + FG3 + "1");
                 }
             }
             return rows;
         }
 
-        private static string Field(string v)
+        /// <summary>
+        /// 去掉空白项；一项都没有时为 { "--" }
+        /// </summary>
+        private static List<string> NonBlank(List<string> list)
         {
-            return string.IsNullOrWhiteSpace(v) ? "--" : v.Trim();
+            List<string> rs = list == null ? new List<string>() : list.Where(v => !string.IsNullOrWhiteSpace(v)).ToList();
+            return rs.Count > 0 ? rs : new List<string> { "--" };
         }
 
         /// <summary>
