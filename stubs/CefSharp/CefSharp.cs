@@ -212,7 +212,7 @@ namespace CefSharp.WinForms
 
         private static string PageText(string html)
         {
-            string text = Regex.Replace(html, "<(script|style)[^>]*>.*?</\\1>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+            string text = Regex.Replace(html, "<(script|style|title)[^>]*>.*?</\\1>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
             text = Regex.Replace(text, "<[^>]+>", " ");
             text = Regex.Replace(text, "[ \\t]*(\\r?\\n[ \\t]*)+", "\r\n");
             return WebUtility.HtmlDecode(text).Trim();
