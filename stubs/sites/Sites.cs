@@ -5,6 +5,7 @@
 // It accepts plain paths and proxy-form requests (an absolute URI in the request line), and routes
 // by path: each handler is a static method marked [Route("/path")] (or [Route("host/path")] for a
 // path that one site alone answers) in any file of this folder, so a new route is a new file.
+// [Route("*")] takes what no other route does (addresses whose path holds an id).
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -112,7 +113,7 @@ namespace Sites
                 }
                 r.Data = JObject.Parse(File.ReadAllText(dataFile, Encoding.UTF8));
                 MethodInfo handler;
-                if (Routes.TryGetValue(r.Host + r.Path, out handler) || Routes.TryGetValue(r.Path, out handler))
+                if (Routes.TryGetValue(r.Host + r.Path, out handler) || Routes.TryGetValue(r.Path, out handler) || Routes.TryGetValue("*", out handler))
                 {
                     reply = (string)handler.Invoke(null, new object[] { r });
                 }
