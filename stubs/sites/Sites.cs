@@ -31,6 +31,8 @@ namespace Sites
     public class Request
     {
         public string Method, Host, Path, Body;
+        /// <summary>The body as sent (an upload's binary parts); Body is its UTF-8 text.</summary>
+        public byte[] Bytes;
         public NameValueCollection Query;
         public HttpListenerRequest Raw;
         /// <summary>Status, headers and cookies of the reply may be set here.</summary>
@@ -107,10 +109,12 @@ namespace Sites
             int status = 200;
             try
             {
-                using (StreamReader sr = new StreamReader(raw.InputStream, Encoding.UTF8))
+                using (MemoryStream ms = new MemoryStream())
                 {
-                    r.Body = sr.ReadToEnd();
+                    raw.InputStream.CopyTo(ms);
+                    r.Bytes = ms.ToArray();
                 }
+                r.Body = Encoding.UTF8.GetString(r.Bytes);
                 r.Data = JObject.Parse(File.ReadAllText(dataFile, Encoding.UTF8));
                 MethodInfo handler;
                 if (Routes.TryGetValue(r.Host + r.Path, out handler) || Routes.TryGetValue(r.Path, out handler) || Routes.TryGetValue("*", out handler))
