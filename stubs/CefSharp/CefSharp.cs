@@ -1,6 +1,6 @@
 // A stand-in for the CefSharp browser engine (Chromium does not run here). Only the members that
 // GetWuLiu and common.OpenPageSelf use. ChromiumWebBrowser fetches each address over HTTP, shows the
-// page's text and raises FrameLoadEnd on the thread that started the load. The environment variable
+// page's text and raises FrameLoadEnd on the browser's own (UI) thread. The environment variable
 // CEFSHARP_BASE_URL (e.g. http://127.0.0.1:8088), when set, replaces each address's scheme and host.
 using System;
 using System.IO;
@@ -117,29 +117,26 @@ namespace CefSharp.WinForms
         public string Address { get { return url; } }
 
         /// <summary>
-        /// Fetches the address on a worker thread. The result is handed back to the thread that called
-        /// Load (a UI thread pumping messages), where the text is shown and FrameLoadEnd raised, with the
-        /// requested address as the frame's URL, also when the fetch failed. A newer Load supersedes an
-        /// unfinished one.
+        /// Fetches the address on a worker thread. The result is handed back to the browser's own (UI)
+        /// thread as a message, so a message loop or DoEvents there shows the text and raises FrameLoadEnd,
+        /// with the requested address as the frame's URL, also when the fetch failed. A newer Load
+        /// supersedes an unfinished one.
         /// </summary>
         public void Load(string address)
         {
             int number = Interlocked.Increment(ref loadNumber);
             url = address ?? "";
             AddressChanged?.Invoke(this, new AddressChangedEventArgs(url));
-            SynchronizationContext context = SynchronizationContext.Current;
+            if (!IsHandleCreated)
+            {
+                // The window belongs to the thread that loads, which then gets the result.
+                CreateHandle();
+            }
             string requested = url;
             Task.Run(() =>
             {
                 string html = Fetch(requested);
-                if (context != null)
-                {
-                    context.Post(_ => Loaded(number, html), null);
-                }
-                else
-                {
-                    Loaded(number, html);
-                }
+                BeginInvoke((Action)(() => Loaded(number, html)));
             });
         }
 
