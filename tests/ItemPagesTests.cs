@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Drawing;
 using System.IO;
-using System.Reflection;
 using PTTools;
 using Xunit;
 
@@ -19,14 +17,7 @@ namespace Tests
         public ItemPagesTests(SitesServer sites)
         {
             StandInProxy.Use(sites.BaseAddress);
-            // Under mono, the first HttpUtility call in the test host (another test's BindingLogin)
-            // hands the configuration over to System.Web, which has no appSettings: AppLog, called
-            // by the MoGuJie parser, then finds no IsAppLog. Give the test's own config back.
-            FieldInfo system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
-            if (system != null && system.GetValue(null)?.GetType().Namespace == "System.Web.Configuration")
-            {
-                system.SetValue(null, Activator.CreateInstance(typeof(ConfigurationManager).Assembly.GetType("System.Configuration.ClientConfigurationSystem"), true));
-            }
+            MonoConfig.Restore();
         }
 
         // link, 商品标题, 商品价格, then "key=text" that the result's key holds ("|" stands for the

@@ -142,6 +142,7 @@ namespace Tests
         [Fact]
         public void AppLog_writes_the_entry_to_the_dated_log_file()
         {
+            MonoConfig.Restore();
             DateTime now = DateTime.Now;
             string file = Path.Combine(Application.StartupPath, "Log", now.Year + "_" + now.Month, "AppLog_unit_" + now.Day + ".txt");
             File.Delete(file);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
@@ -19,16 +18,8 @@ namespace Tests
     /// upload and deletion, new item id and submission.
     /// </summary>
     [Collection(StandInProxy.Collection)]
-    public class TaobaoSellerTests : IClassFixture<SitesServer>, IDisposable
+    public class TaobaoSellerTests : IClassFixture<SitesServer>
     {
-        // Under Mono, SubmitGood's HttpUtility.UrlEncode swaps the process's configuration system
-        // for System.Web's, which in a host without an entry assembly (the test runner, unlike the
-        // program's exe) no longer reads Tests.dll.config: AppLog's settings would vanish for the
-        // tests that follow. Each test puts the configuration system it found back.
-        private static readonly FieldInfo ConfigSystem = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic)
-            ?? typeof(System.Configuration.ConfigurationManager).GetField("s_configSystem", BindingFlags.Static | BindingFlags.NonPublic);
-        private readonly object config = ConfigSystem?.GetValue(null);
-
         private const string PictureList = "https://tadget.taobao.com/redaction/redaction/json.json?&_tb_token_=t&order_by=0&ignore_cat=1&client_type=&status=0&cat_id=0&page=1&cmd=json_batch_query&_input_charset=utf-8";
         private readonly TaobaoTools tb = new TaobaoTools();
 
@@ -164,11 +155,6 @@ namespace Tests
             Assert.True(Regex("pictureId", tb.OpenUrl(PictureList, "get", "", true, null, Encoding.UTF8)) >= 20);
             Assert.Equal("", tb.DelAllPic());
             Assert.Equal(0, Regex("pictureId", tb.OpenUrl(PictureList, "get", "", true, null, Encoding.UTF8)));
-        }
-
-        public void Dispose()
-        {
-            ConfigSystem?.SetValue(null, config);
         }
 
         private void SignIn()
