@@ -34,7 +34,7 @@ namespace Tests
                 Helper.SaveValue("UpdateOrderTime", "7");
                 Helper.SaveValue("AutoFaHuo", "");
                 string opened = null;
-                OnUiThread(() =>
+                WuLiuTests.OnUiThread(() =>
                 {
                     System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
                     timer.Tick += (s, e) =>
@@ -160,30 +160,6 @@ namespace Tests
             finally
             {
                 Directory.SetCurrentDirectory(old);
-            }
-        }
-
-        /// <summary>Runs body on a new STA thread with its message queue, as the program's Main thread.</summary>
-        private static void OnUiThread(Action body)
-        {
-            Exception error = null;
-            Thread t = new Thread(() =>
-            {
-                try
-                {
-                    body();
-                }
-                catch (Exception e)
-                {
-                    error = e;
-                }
-            });
-            t.SetApartmentState(ApartmentState.STA);
-            t.Start();
-            t.Join();
-            if (error != null)
-            {
-                throw new Exception("on the UI thread", error);
             }
         }
     }

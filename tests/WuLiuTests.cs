@@ -122,7 +122,7 @@ namespace Tests
         }
 
         /// <summary>Runs body on a new UI thread with its message queue, as the program's Main thread.</summary>
-        private static void OnUiThread(Action body)
+        internal static void OnUiThread(Action body)
         {
             Exception error = null;
             Thread t = new Thread(() =>
