@@ -1,5 +1,4 @@
 using System;
-using System.Data;
 using System.IO;
 using System.Windows.Forms;
 using TianMaoTaoBao_WholePage.common;
@@ -11,8 +10,6 @@ namespace TianMaoTaoBao_WholePage
     /// </summary>
     public partial class CaigouXiangqing : Form
     {
-        private string Order_Db = Directory.GetCurrentDirectory() + "\\Order.sqlite";
-
         public CaigouXiangqing()
         {
             InitializeComponent();
@@ -22,17 +19,7 @@ namespace TianMaoTaoBao_WholePage
         {
             try
             {
-                DataTable dt = common.SQLiteHelper.QueryData("select OrderNo,GoodsName,BuyOrderNo,PurchasingAccount,PurchasingPrice,PurchasingState,PurchasingTime,Mallid from Order_Info", Order_Db);
-                // Only the given shop's rows are kept.
-                foreach (DataRow row in dt.Select())
-                {
-                    if (row["Mallid"].ToString() != Program.dp_bh)
-                    {
-                        dt.Rows.Remove(row);
-                    }
-                }
-                dt.Columns.Remove("Mallid");
-                dataGridView1.DataSource = dt;
+                dataGridView1.DataSource = DetailsForm.ShopOrders("OrderNo,GoodsName,BuyOrderNo,PurchasingAccount,PurchasingPrice,PurchasingState,PurchasingTime");
             }
             catch (Exception ee)
             {

@@ -11,8 +11,6 @@ namespace TianMaoTaoBao_WholePage
     /// </summary>
     public partial class DetailsForm : Form
     {
-        private string Order_Db = Directory.GetCurrentDirectory() + "\\Order.sqlite";
-
         public DetailsForm()
         {
             InitializeComponent();
@@ -22,21 +20,30 @@ namespace TianMaoTaoBao_WholePage
         {
             try
             {
-                DataTable dt = common.SQLiteHelper.QueryData("select * from Order_Info", Order_Db);
-                // Only the given shop's rows are kept.
-                foreach (DataRow row in dt.Select())
-                {
-                    if (row["Mallid"].ToString() != Program.dp_bh)
-                    {
-                        dt.Rows.Remove(row);
-                    }
-                }
-                dataGridView1.DataSource = dt;
+                dataGridView1.DataSource = ShopOrders("*");
             }
             catch (Exception ee)
             {
                 Helper.Write_txt(Directory.GetCurrentDirectory() + "\\WuLiuErrorRecordLog.txt", ee.Message + "\r\n" + "---------------------------------" + "\r\n" + ee.StackTrace + "\r\n" + "---------------------------------" + "\r\n", 1);
             }
+        }
+
+        /// <summary>
+        /// 当前目录 Order.sqlite 中命令行给出的店铺（Program.dp_bh = Mallid）的订单，取 columns 列
+        /// </summary>
+        internal static DataTable ShopOrders(string columns)
+        {
+            DataTable dt = common.SQLiteHelper.QueryData("select " + columns + ",Mallid as ShopNo from Order_Info", Directory.GetCurrentDirectory() + "\\Order.sqlite");
+            // Only the given shop's rows are kept.
+            foreach (DataRow row in dt.Select())
+            {
+                if (row["ShopNo"].ToString() != Program.dp_bh)
+                {
+                    dt.Rows.Remove(row);
+                }
+            }
+            dt.Columns.Remove("ShopNo");
+            return dt;
         }
     }
 }
