@@ -145,7 +145,7 @@ namespace Sites
                 string site = (string)item["site"];
                 if (Same(item["link"], r.Host, raw))
                 {
-                    return Send(r, Charset(site).GetBytes((string)item["page"] ?? ""), "text/html");
+                    return r.Send(Charset(site).GetBytes((string)item["page"] ?? ""), "text/html");
                 }
                 if (Same(item["descUrl"], r.Host, raw))
                 {
@@ -153,14 +153,14 @@ namespace Sites
                     string html = "<p>" + Html((string)item["desc"]) + "</p><p>" + imgs + "</p>";
                     // 1688 sends it inside a JSON string, the others inside a script string.
                     string body = site == "1688" ? "var offer_details=" + JsonConvert.SerializeObject(new { content = html }) + ";" : "var desc='" + html + "';";
-                    return Send(r, Encoding.GetEncoding("gbk").GetBytes(body), "text/html");
+                    return r.Send(Encoding.GetEncoding("gbk").GetBytes(body), "text/html");
                 }
             }
             string ext = Path.GetExtension(r.Path).ToLowerInvariant();
             string address = "//" + r.Host + r.Path;
             if (new[] { ".jpg", ".jpeg", ".png", ".gif" }.Contains(ext) && r.List("products").Any(i => i.ToString(Formatting.None).Contains(address)))
             {
-                return Send(r, Picture(address, ext), ext == ".png" ? "image/png" : ext == ".gif" ? "image/gif" : "image/jpeg");
+                return r.Send(Picture(address, ext), ext == ".png" ? "image/png" : ext == ".gif" ? "image/gif" : "image/jpeg");
             }
             r.Response.StatusCode = 404;
             return "stand-in: nothing at " + r.Host + r.Path;
@@ -250,16 +250,6 @@ namespace Sites
                 default:
                     return Encoding.UTF8;
             }
-        }
-
-        /// <summary>Writes a reply in bytes of its own (a charset other than UTF-8, a picture).</summary>
-        private static string Send(Request r, byte[] body, string type)
-        {
-            r.Response.ContentType = type;
-            r.Response.ContentLength64 = body.Length;
-            r.Response.OutputStream.Write(body, 0, body.Length);
-            r.Response.Close();
-            return null;
         }
 
         /// <summary>A small picture in a colour of its own address.</summary>

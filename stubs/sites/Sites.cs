@@ -54,6 +54,16 @@ namespace Sites
             }
         }
 
+        /// <summary>Writes a reply in bytes of its own (a charset other than UTF-8, a picture); the handler returns what this returns.</summary>
+        public string Send(byte[] body, string type)
+        {
+            Response.ContentType = type;
+            Response.ContentLength64 = body.Length;
+            Response.OutputStream.Write(body, 0, body.Length);
+            Response.Close();
+            return null;
+        }
+
         /// <summary>The records of one list in the data file (empty when it is absent).</summary>
         public IEnumerable<JObject> List(string name)
         {

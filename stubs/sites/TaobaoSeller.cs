@@ -43,7 +43,7 @@ namespace Sites
             string page = known
                 ? "<html><head><title>页面跳转中</title><meta http-equiv=\"refresh\" content=\"0;url=https://www.taobao.com/\"></head><body></body></html>"
                 : "<html><head><title>淘宝网 - 淘！我喜欢</title></head><body><div class=\"error\">账户名或登录密码不正确</div></body></html>";
-            return Send(r, Gbk.GetBytes(page), "text/html; charset=gbk");
+            return r.Send(Gbk.GetBytes(page), "text/html; charset=gbk");
         }
 
         /// <summary>
@@ -69,7 +69,7 @@ namespace Sites
                 blocks.Add(new JObject { ["pName"] = "品牌", ["data"] = brands });
             }
             string json = new JObject { ["data"] = blocks }.ToString(Formatting.None);
-            return Send(r, Gbk.GetBytes(json), "application/json; charset=gbk");
+            return r.Send(Gbk.GetBytes(json), "application/json; charset=gbk");
         }
 
         /// <summary>The publish page of a category: its template in define("page_data", ...); none for a category without one.</summary>
@@ -173,7 +173,7 @@ namespace Sites
                 r.Response.StatusCode = 404;
                 return "stand-in: no picture " + r.Query["fileId"];
             }
-            return Send(r, bytes, "image/jpeg");
+            return r.Send(bytes, "image/jpeg");
         }
 
         /// <summary>A page (20 a page) of the pictures kept and not deleted.</summary>
@@ -250,16 +250,6 @@ namespace Sites
         {
             string[] v = r.Form.GetValues(field);
             return v == null ? null : v[0];
-        }
-
-        /// <summary>Writes a reply in bytes of its own (GBK text, a picture).</summary>
-        private static string Send(Request r, byte[] body, string type)
-        {
-            r.Response.ContentType = type;
-            r.Response.ContentLength64 = body.Length;
-            r.Response.OutputStream.Write(body, 0, body.Length);
-            r.Response.Close();
-            return null;
         }
     }
 }
