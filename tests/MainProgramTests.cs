@@ -64,7 +64,7 @@ namespace Tests
         }
 
         [Fact]
-        public void GetOrder_StoresTheKnownShopsOrdersOnly_AndASecondRunUpdatesAndKeepsThePurchase()
+        public void GetOrder_StoresTheKnownShopsOrdersOnly_AndASecondRunUpdatesAndKeepsThePurchaseAndAfterSaleNumber()
         {
             InTempDirectory(dir =>
             {
@@ -83,12 +83,12 @@ namespace Tests
                 Assert.Equal("9|19.9|7", Cols(w1, "OrderState", "Price", "GoodsID"));
                 Assert.Equal("1", INIhelp.GetValue("UpdateTotal", INIhelp.IniFile));
 
-                SQLiteHelper.CUDData("update Order_Info set BuyOrderNo='P-1' where OrderNo='O1'", Helper.GetValue("Order_Db"));
+                SQLiteHelper.CUDData("update Order_Info set BuyOrderNo='P-1',AfterSaleNumber='990012' where OrderNo='O1'", Helper.GetValue("Order_Db"));
                 sites.Write(Data(paid, "王五", 2, "[{\"goods_id\":5,\"goods_name\":\"杯\",\"goods_count\":2,\"goods_price\":39.9}]"));
                 new AutoUpOrder().GetOrder();
                 rows = Orders();
                 Assert.Equal(3, rows.Rows.Count);
-                Assert.Equal("王五|3|P-1", Cols(rows.Rows[0], "ReceiverPeople", "OrderState", "BuyOrderNo"));
+                Assert.Equal("王五|3|P-1|990012", Cols(rows.Rows[0], "ReceiverPeople", "OrderState", "BuyOrderNo", "AfterSaleNumber"));
             });
         }
 

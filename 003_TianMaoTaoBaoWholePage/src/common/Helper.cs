@@ -16,8 +16,8 @@ namespace TianMaoTaoBao_WholePage.common
 
         private static readonly string[] columns = { "OrderNo", "GoodsID", "GoodsName", "ShopName", "Mallid", "Spec1", "Number", "Price", "Thumb_url", "OrderState", "AfterSaleState", "AfterSaleNumber", "ReceiverPeople", "ReceiverPhone", "ReceiverAddress", "GoodsNo", "ChengTuanTime", "FaHuoTime", "PddRemake", "LocalRemake", "BuyOrderNo", "PurchasingAccount", "PurchasingPrice", "PurchasingState", "PurchasingTime", "Shipping_name", "Tracking_number", "Yuliu1", "Yuliu2", "Yuliu3", "Yuliu4", "Yuliu5" };
 
-        // 平台返回的列；本地备注、采购、物流和预留列由用户和物流窗口填写，更新订单时不覆盖
-        private static readonly string[] platformColumns = { "GoodsID", "GoodsName", "ShopName", "Mallid", "Spec1", "Number", "Price", "Thumb_url", "OrderState", "AfterSaleState", "AfterSaleNumber", "ReceiverPeople", "ReceiverPhone", "ReceiverAddress", "GoodsNo", "ChengTuanTime", "FaHuoTime", "PddRemake" };
+        // 平台返回的列；本地备注、采购、物流和预留列由用户和物流窗口填写，售后编号只由 Up_Order_Info2 写入，更新订单时不覆盖
+        private static readonly string[] platformColumns = { "GoodsID", "GoodsName", "ShopName", "Mallid", "Spec1", "Number", "Price", "Thumb_url", "OrderState", "AfterSaleState", "ReceiverPeople", "ReceiverPhone", "ReceiverAddress", "GoodsNo", "ChengTuanTime", "FaHuoTime", "PddRemake" };
 
         /// <summary>
         /// Order_Info 的建表语句（32 列）
