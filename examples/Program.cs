@@ -11,7 +11,8 @@ namespace Example
     ///   Example &lt;product link&gt;                       every field PTCommonTools.Get_ItemInfo returns
     ///   Example &lt;site&gt; &lt;saved page&gt; [encoding]     what that site's Get_ItemInfo reads from the page
     /// site is a name PTCommonTools.getPT takes (taobao, jd, tianmao, 1688, pdd, weidian, K3, ...);
-    /// the page is read as UTF-8 unless an encoding (e.g. gbk) is given.
+    /// the page is read as UTF-8 unless an encoding (e.g. gbk) is given. When the environment
+    /// variable SITES_PROXY holds the stubs/sites stand-in's address, a link is fetched from it.
     /// </summary>
     class Program
     {
@@ -19,6 +20,11 @@ namespace Example
         static int Main(string[] args)
         {
             Dictionary<string, string> info;
+            string sitesProxy = Environment.GetEnvironmentVariable("SITES_PROXY");
+            if (!string.IsNullOrEmpty(sitesProxy))
+            {
+                Sites.StandInProxy.Use(new Uri(sitesProxy));
+            }
             try
             {
                 if (args.Length == 1)

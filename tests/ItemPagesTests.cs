@@ -11,12 +11,12 @@ namespace Tests
     /// PTCommonTools.Get_ItemInfo on a link of each site whose parser asks a second request, and
     /// BaseToolsCls.DownloadPicture, through the stubs/sites stand-in (items: tests/data/products.json).
     /// </summary>
-    [Collection(StandInProxy.Collection)]
+    [Collection(StandInProxyCollection.Name)]
     public class ItemPagesTests : IClassFixture<SitesServer>
     {
         public ItemPagesTests(SitesServer sites)
         {
-            StandInProxy.Use(sites.BaseAddress);
+            Sites.StandInProxy.Use(sites.BaseAddress);
             MonoConfig.Restore();
         }
 

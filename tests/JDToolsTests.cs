@@ -4,8 +4,18 @@ using Xunit;
 
 namespace Tests
 {
-    public class JDToolsTests
+    /// <summary>
+    /// JDTools.Get_ItemInfo on a page; each SKU's price comes from JD's price lookup, answered by
+    /// the stubs/sites stand-in (the jd item of tests/data/products.json).
+    /// </summary>
+    [Collection(StandInProxyCollection.Name)]
+    public class JDToolsTests : IClassFixture<SitesServer>
     {
+        public JDToolsTests(SitesServer sites)
+        {
+            Sites.StandInProxy.Use(sites.BaseAddress);
+        }
+
         private const string FG2 = "*M*-*FG2*";
         private const string FG3 = "*M*-*FG3*";
 
@@ -23,7 +33,7 @@ namespace Tests
             "<ul class=\"parameter2 p-parameter-list\"><li title='测试衬衫'>商品名称：测试衬衫</li><li title='纯棉'>面料：<a href='#'>纯棉</a></li></ul>";
 
         [Fact]
-        public void ItemPageGivesTitlePicturesPropertiesAndSkuRows()
+        public void ItemPageGivesTitlePicturesPropertiesAndSkuRowsWithTheLookedUpPrices()
         {
             Dictionary<string, string> rt = PTCommonTools.getPT("jd").Get_ItemInfo(Page, 1, 1, 1);
 
@@ -31,6 +41,7 @@ namespace Tests
             Assert.Equal("测试品牌 男士长袖衬衫", rt["商品标题"]);
             Assert.Equal("100001", rt["商品ID"]);
             Assert.Equal("99.00", rt["商品价格"]);
+            Assert.Equal("129.00", rt["原价"]);
             Assert.Equal("http://img14.360buyimg.com/n0/jfs/t1/a.jpg" + FG2 + "http://img14.360buyimg.com/n0/jfs/t1/b.jpg", rt["商品主图"]);
             Assert.Equal("商品名称：测试衬衫" + FG2 + "面料：纯棉", rt["商品属性"]);
             Assert.Equal("白色" + FG3 + "http://img14.360buyimg.com/n0/jfs/t1/w.jpg" + FG2 + "蓝色", rt["颜色"]);
@@ -38,9 +49,10 @@ namespace Tests
 
             string[] rows = rt["商品SKU图构造"].Replace("\r\n", "").Split(new[] { FG2 }, System.StringSplitOptions.RemoveEmptyEntries);
             Assert.Equal(3, rows.Length);
-            Assert.Equal(new[] { "100001", "白色", "L", "http://img14.360buyimg.com/n0/jfs/t1/w.jpg", "99.00", "99.00", "0", "100001", "1" },
+            Assert.Equal(new[] { "100001", "白色", "L", "http://img14.360buyimg.com/n0/jfs/t1/w.jpg", "99.00", "129.00", "0", "100001", "1" },
                 rows[0].Split(new[] { FG3 }, System.StringSplitOptions.None));
-            Assert.Equal(new[] { "100003", "蓝色", "L", "--" }, new List<string>(rows[2].Split(new[] { FG3 }, System.StringSplitOptions.None)).GetRange(0, 4));
+            Assert.Equal(new[] { "100002", "白色", "XL", "http://img14.360buyimg.com/n0/jfs/t1/w.jpg", "109.00", "109.00" }, new List<string>(rows[1].Split(new[] { FG3 }, System.StringSplitOptions.None)).GetRange(0, 6));
+            Assert.Equal(new[] { "100003", "蓝色", "L", "--", "89.00", "119.00" }, new List<string>(rows[2].Split(new[] { FG3 }, System.StringSplitOptions.None)).GetRange(0, 6));
         }
 
         [Theory]

@@ -13,7 +13,7 @@ namespace Tests
     /// Part 003 (TianMaoTaoBao_WholePage.exe): the start (settings, databases, main window) and the
     /// order sync through the stubs/sites stand-in. Each test works in its own current directory.
     /// </summary>
-    [Collection(StandInProxy.Collection)]
+    [Collection(StandInProxyCollection.Name)]
     public class MainProgramTests : IClassFixture<SitesServer>
     {
         private readonly SitesServer sites;

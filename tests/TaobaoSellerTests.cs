@@ -17,7 +17,7 @@ namespace Tests
     /// tests/data/taobaoSeller.json): sign-in, categories, brands, the publish template, picture
     /// upload and deletion, new item id and submission.
     /// </summary>
-    [Collection(StandInProxy.Collection)]
+    [Collection(StandInProxyCollection.Name)]
     public class TaobaoSellerTests : IClassFixture<SitesServer>
     {
         private const string PictureList = "https://tadget.taobao.com/redaction/redaction/json.json?&_tb_token_=t&order_by=0&ignore_cat=1&client_type=&status=0&cat_id=0&page=1&cmd=json_batch_query&_input_charset=utf-8";
@@ -25,7 +25,7 @@ namespace Tests
 
         public TaobaoSellerTests(SitesServer sites)
         {
-            StandInProxy.Use(sites.BaseAddress);
+            Sites.StandInProxy.Use(sites.BaseAddress);
         }
 
         [Fact]

@@ -14,7 +14,7 @@ namespace Tests
     /// stand-in, and the window that Program opens for each type argument. Each test works in its own
     /// current directory (Order.sqlite, MarinConfig.ini), as the program does.
     /// </summary>
-    [Collection(StandInProxy.Collection)]
+    [Collection(StandInProxyCollection.Name)]
     public class WuLiuTests
     {
         [Fact]

@@ -7,7 +7,8 @@
 //   descUrl        the description address that the page names (taobao, tianmao, 1688)
 //   title, desc, category, price, originalPrice, stock, pictures [], descPictures [],
 //   attributes {name: value}, skus [{key, color, size, price, originalPrice, stock, image}]
-//                  (prices in yuan; taobao and tianmao keys are the page's "pid:vid;pid:vid")
+//                  (prices in yuan; taobao and tianmao keys are the page's "pid:vid;pid:vid",
+//                  jd keys the SKU ids)
 // Any address that an item's record names and that ends in a picture extension gets a picture.
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -44,6 +45,25 @@ namespace Sites
                 ["promotion"] = new JObject { ["promoData"] = promo, ["saleDetailMap"] = new JObject() }
             };
             return Json(new JObject { ["code"] = new JObject { ["code"] = 0, ["message"] = "SUCCESS" }, ["data"] = data });
+        }
+
+        /// <summary>JD's price lookup: price and original price of each J_{SKU id} asked for (a jd item's SKU, or the item itself).</summary>
+        [Route("/prices/mgets")]
+        public static string JdPrices(Request r)
+        {
+            JArray prices = new JArray();
+            foreach (string id in (r.Query["skuIds"] ?? "").Split(','))
+            {
+                string sku = id.Trim().Replace("J_", "");
+                JToken s = r.List("products").Where(i => (string)i["site"] == "jd")
+                    .SelectMany(i => Skus(i).Where(k => (string)k["key"] == sku).Concat(new JToken[] { i }.Where(x => (string)x["id"] == sku)))
+                    .FirstOrDefault();
+                if (s != null)
+                {
+                    prices.Add(new JObject { ["id"] = "J_" + sku, ["p"] = Yuan(s["price"]), ["op"] = Yuan(s["originalPrice"] ?? s["price"]) });
+                }
+            }
+            return Json(prices);
         }
 
         /// <summary>MoGuJie's (and Meilishuo's) description, attributes and detail pictures.</summary>

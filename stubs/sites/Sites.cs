@@ -142,6 +142,11 @@ namespace Sites
                 status = 500;
                 reply = "stand-in: " + (ex.InnerException ?? ex).Message;
             }
+            // A handler may have set the status itself (not found): that is the one sent.
+            if (ctx.Response.StatusCode != 200)
+            {
+                status = ctx.Response.StatusCode;
+            }
             Console.WriteLine(r.Method + " " + r.Host + r.Path + " -> " + status);
             try
             {

@@ -1,8 +1,8 @@
+// Part of the stubs/sites stand-in: routes a program's requests to the outside sites through it.
 using System;
 using System.Net;
-using Xunit;
 
-namespace Tests
+namespace Sites
 {
     /// <summary>
     /// Routes the library's requests to outside sites through the stubs/sites stand-in, with no
@@ -11,14 +11,11 @@ namespace Tests
     /// proxy: the request line keeps the original absolute URI, so the stand-in routes by site and
     /// path and the shared CookieContainer keeps each cookie on its own site. Requests to
     /// 127.0.0.1/localhost go direct, as before.
-    /// Usage: put the test class in [Collection(StandInProxy.Collection)] (the proxy address and
-    /// BaseToolsCls.container are process-wide, so such classes must not run in parallel), then
-    /// call StandInProxy.Use(stand-in base address) before the library's call.
+    /// Usage: call StandInProxy.Use(stand-in base address) before the library's call. The proxy
+    /// address is process-wide: callers that use the stand-in must not run in parallel.
     /// </summary>
     public static class StandInProxy
     {
-        public const string Collection = "stand-in proxy";
-
         // The framework's own http creator, used for every request this class hands on.
         private static readonly IWebRequestCreate Default = (IWebRequestCreate)Activator.CreateInstance(
             typeof(HttpWebRequest).Assembly.GetType("System.Net.HttpRequestCreator"), true);
@@ -59,10 +56,5 @@ namespace Tests
                 return r;
             }
         }
-    }
-
-    [CollectionDefinition(StandInProxy.Collection)]
-    public class StandInProxyCollection
-    {
     }
 }
