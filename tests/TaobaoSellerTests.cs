@@ -157,6 +157,33 @@ namespace Tests
             Assert.Equal(0, Regex("pictureId", tb.OpenUrl(PictureList, "get", "", true, null, Encoding.UTF8)));
         }
 
+        [Fact]
+        public void PlainSlips_APictureReplacesALargerFile_MmggFlagsAGoneItem_APasswordIsEncoded()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "tbpic-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                string file = Path.Combine(dir, "a.jpg");
+                File.WriteAllBytes(file, new byte[5000]);
+                Assert.Equal(Fetch("https://img.alicdn.com/bao/1001a.jpg", Path.Combine(dir, "b.jpg")), Fetch("https://img.alicdn.com/bao/1001a.jpg", file));
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
+
+            Dictionary<string, string> gone = PTCommonTools.getPT("mmgg").Get_ItemInfo("<html>表示商品已经被买家删除了</html>", 1, 1, 1);
+            Assert.Equal("0", gone["商品存在"]);
+            Dictionary<string, string> noPrice = PTCommonTools.getPT("mmgg").Get_ItemInfo("<h1>毛衣M</h1>", 1, 1, 1);
+            Assert.Equal("0", noPrice["商品价格存在"]);
+            Assert.False(noPrice.ContainsKey("商品存在"));
+
+            bool opened;
+            Assert.Contains("<title>页面跳转中</title>", Watching(() => tb.Login("seller2", "a+b&c"), out opened));
+            Assert.False(opened);
+        }
+
         private void SignIn()
         {
             Assert.Contains("页面跳转中", tb.Login("seller1", "pw-1"));

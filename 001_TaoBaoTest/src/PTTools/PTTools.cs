@@ -432,10 +432,8 @@ namespace PTTools
                 httpWResponse = (HttpWebResponse)httpWRequest.GetResponse();
                 using (Stream responseStream = httpWResponse.GetResponseStream())
                 {
-                    // OpenOrCreate does not truncate, so a shorter picture written over a longer
-                    // existing file leaves old bytes at the end. A failure during the copy skips
-                    // Close, leaving the file open.
-                    FileStream fs = new FileStream(SavePath, FileMode.OpenOrCreate, FileAccess.Write);
+                    // A failure during the copy skips Close, leaving the file open.
+                    FileStream fs = new FileStream(SavePath, FileMode.Create, FileAccess.Write);
                     byte[] bArr = new byte[512];
                     int size = 0;
                     while ((size = responseStream.Read(bArr, 0, bArr.Length)) > 0)

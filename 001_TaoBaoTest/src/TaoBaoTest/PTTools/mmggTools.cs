@@ -57,7 +57,7 @@ namespace TaoBaoTest.PTTools
             else
             {
                 //表示商品已经被买家删除了
-                dic.Add("商品价格存在", "0");
+                dic.Add("商品存在", "0");
                 // A page without an <h1> returns a dictionary holding only this one flag.
                 return dic;
             }
@@ -81,7 +81,7 @@ namespace TaoBaoTest.PTTools
             }
             else
             {
-                dic.Add("商品存在", "0");
+                dic.Add("商品价格存在", "0");
             }
             //主图获取
             startStr = "class=\"box_input_img\"";
