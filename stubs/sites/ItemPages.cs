@@ -56,8 +56,8 @@ namespace Sites
             {
                 string sku = id.Trim().Replace("J_", "");
                 JToken s = r.List("products").Where(i => (string)i["site"] == "jd")
-                    .SelectMany(i => Skus(i).Where(k => (string)k["key"] == sku).Concat(new JToken[] { i }.Where(x => (string)x["id"] == sku)))
-                    .FirstOrDefault();
+                    .Select(i => Skus(i).FirstOrDefault(k => (string)k["key"] == sku) ?? ((string)i["id"] == sku ? i : null))
+                    .FirstOrDefault(x => x != null);
                 if (s != null)
                 {
                     prices.Add(new JObject { ["id"] = "J_" + sku, ["p"] = Yuan(s["price"]), ["op"] = Yuan(s["originalPrice"] ?? s["price"]) });
