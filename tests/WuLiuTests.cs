@@ -22,8 +22,9 @@ namespace Tests
         {
             InTempDirectory(db =>
             {
+                // C has no buyer id: its trace page sends the browser to sign in, and the run goes on.
                 Exec(db, "insert into Order_Info (OrderNo, Mallid, BuyOrderNo, Yuliu1, Shipping_name, Tracking_number) values "
-                    + "('A', '1001', '3100000001', '2200000001', '', ''), ('B', '1001', '3100000099', '2200000001', '', '')");
+                    + "('A', '1001', '3100000001', '2200000001', '', ''), ('B', '1001', '3100000099', '2200000001', '', ''), ('C', '1001', '3100000002', '', '', '')");
                 string label = null;
                 using (SitesServer sites = new SitesServer("{ 'purchaseOrders': [ { 'tId': '3100000001', 'userId': '2200000001', 'mailNo': 'YT0000000001', 'cpName': '圆通速递' } ] }"))
                 {
@@ -51,6 +52,7 @@ namespace Tests
                 Assert.Equal("YT0000000001", rows.Rows[0]["Tracking_number"]);
                 Assert.Equal("", rows.Rows[1]["Shipping_name"]);
                 Assert.Equal("", rows.Rows[1]["Tracking_number"]);
+                Assert.Equal("", rows.Rows[2]["Tracking_number"]);
                 Assert.Equal("物流信息全部获取完成", label);
                 Assert.Equal("1", WuLiu.common.INIhelp.GetValue("wuliushuaxin", WuLiu.common.INIhelp.IniFile));
             });

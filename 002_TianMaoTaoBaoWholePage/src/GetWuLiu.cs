@@ -19,6 +19,9 @@ namespace TianMaoTaoBao_WholePage
 
         public bool wuliuflag = false;
 
+        // Set when the main frame finished a page that is neither of the two (a sign-in or error page).
+        public bool otherpageflag = false;
+
         public GetWuLiu()
         {
             InitializeComponent();
@@ -65,6 +68,7 @@ namespace TianMaoTaoBao_WholePage
             }
             catch (Exception ee)
             {
+                label1.Text = "浏览器初始化失败";
                 Helper.Write_txt(Directory.GetCurrentDirectory() + "\\WuLiuErrorRecordLog.txt", ee.Message + "\r\n" + "---------------------------------" + "\r\n" + ee.StackTrace + "\r\n" + "---------------------------------" + "\r\n", 1);
             }
         }
@@ -78,8 +82,13 @@ namespace TianMaoTaoBao_WholePage
         
         private void WebBrowser1_FrameLoadEnd(object sender, FrameLoadEndEventArgs e)
         {
-            // FrameLoadEnd fires for every frame, so the main frame's URL is checked. Only these
-            // two URL fragments release the wait in button1_Click.
+            // FrameLoadEnd fires for every frame; only the main frame's end counts. These two URL
+            // fragments release the wait in button1_Click with the page read; any other page too,
+            // without it.
+            if (!e.Frame.IsMain)
+            {
+                return;
+            }
             if (e.Browser.MainFrame.Url.Contains("detail.i56.taobao.com/trace/trace_detail.htm?tId="))
             {
                 wuliuflag = true;
@@ -89,6 +98,7 @@ namespace TianMaoTaoBao_WholePage
             {
                 wuliuflag = true;
             }
+            otherpageflag = !wuliuflag;
         }
 
         private void button1_Click(object sender, EventArgs e)
@@ -112,6 +122,7 @@ namespace TianMaoTaoBao_WholePage
                         // Cleared before each Load so the previous order's finished page cannot
                         // end the next wait early.
                         wuliuflag = false;
+                        otherpageflag = false;
                         kd_number = "";
                         state_kd = "";
                         string BuyOrderNo = dt_one_users.Rows[tt]["BuyOrderNo"].ToString();
@@ -121,8 +132,8 @@ namespace TianMaoTaoBao_WholePage
                         webBrowser1.Load(url);
 
                         // Waits until FrameLoadEnd sets wuliuflag for one of the two recognised
-                        // URLs. A page that never reaches either URL keeps this loop running.
-                        while (wuliuflag == false)
+                        // URLs, or otherpageflag for any other page the main frame finished.
+                        while (wuliuflag == false && otherpageflag == false)
                         {
                             BaseTools.wait(1);
                         }
@@ -167,6 +178,10 @@ namespace TianMaoTaoBao_WholePage
                                     label1.Text = "获取物流信息成功";
                                 }
                             }
+                        }
+                        else
+                        {
+                            label1.Text = "未检测到物流信息";
                         }
 
                     }

@@ -1,6 +1,7 @@
 // A stand-in for the CefSharp browser engine (Chromium does not run here). Only the members that
 // GetWuLiu and common.OpenPageSelf use. ChromiumWebBrowser fetches each address over HTTP, shows the
-// page's text and raises FrameLoadEnd on the browser's own (UI) thread. The environment variable
+// page's text and raises FrameLoadEnd on the browser's own (UI) thread; a redirect moves the
+// address on, as a browser does. The environment variable
 // CEFSHARP_BASE_URL (e.g. http://127.0.0.1:8088), when set, replaces each address's scheme and host.
 using System;
 using System.IO;
@@ -49,6 +50,7 @@ namespace CefSharp
 
     public interface IFrame
     {
+        bool IsMain { get; }
         string Url { get; }
         Task<string> GetSourceAsync();
     }
@@ -78,8 +80,9 @@ namespace CefSharp
 
     public class FrameLoadEndEventArgs : EventArgs
     {
-        public FrameLoadEndEventArgs(IBrowser browser) { Browser = browser; }
+        public FrameLoadEndEventArgs(IBrowser browser) { Browser = browser; Frame = browser.MainFrame; }
         public IBrowser Browser { get; private set; }
+        public IFrame Frame { get; private set; }
     }
 
     public static class WebBrowserExtensions
@@ -119,8 +122,8 @@ namespace CefSharp.WinForms
         /// <summary>
         /// Fetches the address on a worker thread. The result is handed back to the browser's own (UI)
         /// thread as a message, so a message loop or DoEvents there shows the text and raises FrameLoadEnd,
-        /// with the requested address as the frame's URL, also when the fetch failed. A newer Load
-        /// supersedes an unfinished one.
+        /// with the address reached as the frame's URL (the requested one, also when the fetch failed, or
+        /// where its redirects led). A newer Load supersedes an unfinished one.
         /// </summary>
         public void Load(string address)
         {
@@ -135,8 +138,9 @@ namespace CefSharp.WinForms
             string requested = url;
             Task.Run(() =>
             {
-                string html = Fetch(requested);
-                BeginInvoke((Action)(() => Loaded(number, html)));
+                string reached = requested;
+                string html = Fetch(ref reached);
+                BeginInvoke((Action)(() => Loaded(number, reached, html)));
             });
         }
 
@@ -150,18 +154,24 @@ namespace CefSharp.WinForms
             }
         }
 
-        private void Loaded(int number, string html)
+        private void Loaded(int number, string reached, string html)
         {
             if (number != loadNumber)
             {
                 return;
+            }
+            if (reached != url)
+            {
+                url = reached;
+                AddressChanged?.Invoke(this, new AddressChangedEventArgs(url));
             }
             source = html;
             view.Text = PageText(html);
             FrameLoadEnd?.Invoke(this, new FrameLoadEndEventArgs(this));
         }
 
-        private static string Fetch(string address)
+        /// <summary>The page at address; a redirect's target replaces address and is fetched in turn.</summary>
+        private static string Fetch(ref string address)
         {
             try
             {
@@ -172,6 +182,7 @@ namespace CefSharp.WinForms
                     uri = new Uri(baseUrl.TrimEnd('/') + uri.PathAndQuery);
                 }
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(uri);
+                request.AllowAutoRedirect = false;
                 request.UserAgent = Cef.Settings.UserAgent;
                 if (!string.IsNullOrEmpty(Cef.Settings.AcceptLanguageList))
                 {
@@ -179,8 +190,14 @@ namespace CefSharp.WinForms
                 }
                 try
                 {
-                    using (WebResponse response = request.GetResponse())
+                    using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                     {
+                        string location = response.Headers[HttpResponseHeader.Location];
+                        if ((int)response.StatusCode / 100 == 3 && !string.IsNullOrEmpty(location))
+                        {
+                            address = new Uri(new Uri(address), location).ToString();
+                            return Fetch(ref address);
+                        }
                         return Read(response);
                     }
                 }
@@ -217,6 +234,7 @@ namespace CefSharp.WinForms
 
         IBrowser IWebBrowser.GetBrowser() { return this; }
         IFrame IBrowser.MainFrame { get { return this; } }
+        bool IFrame.IsMain { get { return true; } }
         string IFrame.Url { get { return url; } }
         Task<string> IFrame.GetSourceAsync() { return Task.FromResult(source); }
     }

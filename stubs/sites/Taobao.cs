@@ -23,11 +23,17 @@ namespace Sites
 
         /// <summary>
         /// Trace of purchase order tId bought by userId: a known one gives its carrier and tracking
-        /// number in the page script (mailNo, cpName); an unknown one a page without them.
+        /// number in the page script (mailNo, cpName); an unknown one a page without them. Without a
+        /// userId the site sends the browser to its sign-in page.
         /// </summary>
         [Route("/trace/trace_detail.htm")]
         public static string TraceDetail(Request r)
         {
+            if (string.IsNullOrEmpty(r.Query["userId"]))
+            {
+                r.Response.Redirect("https://login.taobao.com/member/login.jhtml?redirectURL=" + System.Uri.EscapeDataString(r.Raw.Url.PathAndQuery));
+                return "";
+            }
             JObject p = r.List("purchaseOrders").FirstOrDefault(o => (string)o["tId"] == r.Query["tId"] && (string)o["userId"] == r.Query["userId"]);
             string body = p == null
                 ? "<p>订单 " + Text(r.Query["tId"]) + " 暂无物流信息</p>"
