@@ -28,7 +28,7 @@ namespace Tests
         {
             InTempDirectory(dir =>
             {
-                File.WriteAllText("MarinConfig.ini", "[Config]\nSendUrl=1\nIsWeiDuTiShi=0\n");
+                File.WriteAllText("MarinConfig.ini", "[Config]\nSendUrl=1\nIsWeiDuTiShi=0\nDefaultMessage=稍等\n");
                 Helper.SaveValue("Order_Db", "");
                 Helper.SaveValue("UpdateOrderTime", "7");
                 Helper.SaveValue("AutoFaHuo", "");
@@ -56,6 +56,7 @@ namespace Tests
                 Assert.Equal("0", INIhelp.GetValue("SendUrl", ini));
                 Assert.Equal("0", INIhelp.GetValue("IsWeiDuTiShi", ini));
                 Assert.Equal("1", INIhelp.GetValue("IsDiaoXianTiShi", ini));
+                Assert.Equal("稍等", INIhelp.GetValue("DefaultMessage", ini));
                 Assert.Equal("7", Helper.GetValue("UpdateOrderTime"));
                 Assert.Equal("1", Helper.GetValue("AutoFaHuo"));
                 Assert.Equal(0, SQLiteHelper.QueryData("select * from Dp_Info", Path.Combine(dir, "Dpshop.sqlite")).Rows.Count);
@@ -93,23 +94,27 @@ namespace Tests
         }
 
         [Fact]
-        public void GetOrder_AnExpiredSessionSkipsTheBackOfficeLists_AndAnOrderWithNoItemsEndsOnlyTheOrderListPass()
+        public void GetOrder_AnExpiredSessionSkipsTheBackOfficeLists_AnOrderWithNoItemsIsSkipped_AndEveryPageIsRead()
         {
             InTempDirectory(dir =>
             {
-                // Shop 1001's token is known but its cookie is not; shop 1003's order list holds an order with no items.
-                AddShops("('店铺A','1001','token-a','PASS_ID=old')", "('店铺C','1003','token-c','PASS_ID=c')");
+                // Shop 1001's token is known but its cookie is not; shop 1003's order list holds an order with no items,
+                // then 100 more (two pages of 100), and shop 1003 comes first.
+                AddShops("('店铺C','1003','token-c','PASS_ID=c')", "('店铺A','1001','token-a','PASS_ID=old')");
                 string paid = DateTime.Now.AddHours(-2).ToString("yyyy-MM-dd HH:mm:ss");
                 string data = Data(paid, "张三", 1, "[{\"goods_id\":5,\"goods_name\":\"杯\",\"goods_count\":1,\"goods_price\":1}]")
                     .Replace("\"1001\",\"token\":\"token-a\",\"cookie\":\"PASS_ID=a\"}", "\"1001\",\"token\":\"token-a\",\"cookie\":\"PASS_ID=a\"},{\"mallId\":\"1003\",\"token\":\"token-c\",\"cookie\":\"PASS_ID=c\"}")
-                    .Replace("\"orders\":[", "\"orders\":[{\"mallId\":\"1003\",\"order_sn\":\"C1\",\"order_status\":1,\"after_sales_status\":1,\"confirm_time\":\"" + paid + "\",\"pay_time\":\"" + paid + "\",\"last_ship_time\":\"" + paid + "\",\"item_list\":[]},")
+                    .Replace("\"orders\":[", "\"orders\":[{\"mallId\":\"1003\",\"order_sn\":\"C1\",\"order_status\":1,\"after_sales_status\":1,\"confirm_time\":\"" + paid + "\",\"pay_time\":\"" + paid + "\",\"last_ship_time\":\"" + paid + "\",\"item_list\":[]}," + string.Concat(Enumerable.Range(100, 100).Select(n =>
+                        "{\"mallId\":\"1003\",\"order_sn\":\"C" + n + "\",\"order_status\":1,\"after_sales_status\":1,\"confirm_time\":\"" + paid + "\",\"pay_time\":\"" + paid + "\",\"last_ship_time\":\"" + paid + "\",\"item_list\":[{\"goods_id\":9}]},")))
                     .Replace("\"waitGroupOrders\":[", "\"waitGroupOrders\":[{\"mallId\":\"1003\",\"orderSn\":\"W3\",\"goodsId\":\"8\",\"groupAmount\":500,\"payTime\":\"now-60\",\"dueTime\":\"now\"},");
                 sites.Write(data);
                 new AutoUpOrder().GetOrder();
 
                 DataTable rows = Orders();
-                Assert.Equal(new[] { "O1", "O2", "W3" }, rows.Rows.Cast<DataRow>().Select(r => (string)r["OrderNo"]));
-                Assert.Equal("", rows.Rows[1]["AfterSaleNumber"]);
+                Assert.Equal(new[] { "O1", "O2", "W3" }.Concat(Enumerable.Range(100, 100).Select(n => "C" + n)).OrderBy(n => n, StringComparer.Ordinal),
+                    rows.Rows.Cast<DataRow>().Select(r => (string)r["OrderNo"]));
+                Assert.Equal("", rows.Rows.Cast<DataRow>().Single(r => (string)r["OrderNo"] == "O2")["AfterSaleNumber"]);
+                Assert.Contains("订单：C1,", File.ReadAllText("ErrorRecordLog.txt"));
                 Assert.Equal("1", INIhelp.GetValue("UpdateTotal", INIhelp.IniFile));
             });
         }

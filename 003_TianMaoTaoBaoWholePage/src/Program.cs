@@ -103,7 +103,7 @@ namespace TianMaoTaoBao_WholePage
             {
                 Helper.SaveValue("IsWeiDuTiShi", "1");
             }
-            if (string.IsNullOrWhiteSpace(Helper.GetValue("DefaltMessage")))
+            if (string.IsNullOrWhiteSpace(INIhelp.GetValue("DefaultMessage", Directory.GetCurrentDirectory() + "\\MarinConfig.ini")))
             {
                 INIhelp.SetValue("DefaultMessage", "您好，如果没有回复可能是咨询的人数太多，请您稍等一会，谢谢！");
             }

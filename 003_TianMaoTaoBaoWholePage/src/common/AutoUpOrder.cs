@@ -93,10 +93,9 @@ namespace TianMaoTaoBao_WholePage.common
             long endT = Helper.zhuanhuanUnix(dt2);
 
 
+            string errorStr = "";//错误信息
             try
             {
-                string errorStr = "";//错误信息
-
                 string shopName = "";
 
                 DataTable dt = new DataTable();
@@ -166,8 +165,8 @@ namespace TianMaoTaoBao_WholePage.common
                                 li = (List<long>)list[l];
 
                                 InterfaceMethod interfaceM = new InterfaceMethod();
-                                // One request per window. li holds [start, end] as built by
-                                // GetlistTime.
+                                // One request per window and page. li holds [start, end] as built
+                                // by GetlistTime.
                                 string listReturn = interfaceM.GetChengTuanOrder(orderStatus, deliveryType,
                                     li[0].ToString(), li[1].ToString(), pageNumber.ToString(), qitaID);
 
@@ -179,88 +178,95 @@ namespace TianMaoTaoBao_WholePage.common
                                 {
                                     for (int j = 0; j < orderNumber.order_list_get_response.order_list.Length; j++)
                                     {
-                                        Model.OrderModel orderModel = new Model.OrderModel();
-                                        orderModel.OrderNo = orderNumber.order_list_get_response.order_list[j].order_sn;//订单编号
-                                        // Only the first item of each order is stored. An order
-                                        // with an empty item_list throws here, and the outer catch
-                                        // then ends the pass for every remaining shop without
-                                        // logging.
-                                        orderModel.GoodsID = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_id.ToString();//商品编号
-                                        orderModel.GoodsName = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_name;//产品名称
-                                        orderModel.ShopName = dt.Rows[i]["ShopName"].ToString();//店铺名称
-                                        orderModel.Mallid = mall_id;//店铺ID
-                                        orderModel.Spec1 = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_spec;
-                                        orderModel.Number = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_count.ToString();//数量
-                                        orderModel.Price = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_price.ToString();//单价
-
-                                        orderModel.Thumb_url = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_img;//缩略图
-
-                                        // order_status 1 is stored as "2" and 2 as "3". Any other
-                                        // value leaves OrderState at the model's default.
-                                        if (orderNumber.order_list_get_response.order_list[j].order_status.ToString() == "1")
+                                        try
                                         {
-                                            orderModel.OrderState = "2";
+                                            Model.OrderModel orderModel = new Model.OrderModel();
+                                            orderModel.OrderNo = orderNumber.order_list_get_response.order_list[j].order_sn;//订单编号
+                                            // Only the first item of each order is stored. An order
+                                            // with an empty item_list throws here and is skipped.
+                                            orderModel.GoodsID = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_id.ToString();//商品编号
+                                            orderModel.GoodsName = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_name;//产品名称
+                                            orderModel.ShopName = dt.Rows[i]["ShopName"].ToString();//店铺名称
+                                            orderModel.Mallid = mall_id;//店铺ID
+                                            orderModel.Spec1 = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_spec;
+                                            orderModel.Number = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_count.ToString();//数量
+                                            orderModel.Price = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_price.ToString();//单价
+
+                                            orderModel.Thumb_url = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_img;//缩略图
+
+                                            // order_status 1 is stored as "2" and 2 as "3". Any other
+                                            // value leaves OrderState at the model's default.
+                                            if (orderNumber.order_list_get_response.order_list[j].order_status.ToString() == "1")
+                                            {
+                                                orderModel.OrderState = "2";
+                                            }
+                                            else if (orderNumber.order_list_get_response.order_list[j].order_status.ToString() == "2")
+                                            {
+                                                orderModel.OrderState = "3";
+                                            }
+
+                                            // after_sales_status 1 is stored as "0"; every other value
+                                            // is copied as is.
+                                            if (orderNumber.order_list_get_response.order_list[j].after_sales_status.ToString() == "1")
+                                            {
+                                                orderModel.AfterSaleState = "0";
+                                            }
+                                            else
+                                            {
+                                                orderModel.AfterSaleState = orderNumber.order_list_get_response.order_list[j].after_sales_status.ToString();//售后状态
+                                            }
+
+                                            orderModel.AfterSaleNumber = "";//售后编号
+                                            orderModel.ReceiverPeople = orderNumber.order_list_get_response.order_list[j].receiver_name;//收货人
+
+                                            orderModel.ReceiverPhone = orderNumber.order_list_get_response.order_list[j].receiver_phone;//收货人手机号
+                                            // Province, city, town and street address are joined by
+                                            // single spaces. A null part adds nothing, which leaves a
+                                            // doubled space.
+                                            orderModel.ReceiverAddress = orderNumber.order_list_get_response.order_list[j].province + " " + orderNumber.order_list_get_response.order_list[j].city + " " + orderNumber.order_list_get_response.order_list[j].town + " " + orderNumber.order_list_get_response.order_list[j].receiver_address;//收货地址  
+
+                                            orderModel.GoodsNo = orderNumber.order_list_get_response.order_list[j].item_list[0].outer_goods_id;
+                                            // pay_time and last_ship_time arrive as date strings,
+                                            // parsed with the current culture and stored as seconds
+                                            // from GetTimeStamp.
+                                            orderModel.ChengTuanTime = GetTimeStamp(Convert.ToDateTime(orderNumber.order_list_get_response.order_list[j].pay_time)).ToString();//成交时间
+
+                                            orderModel.FaHuoTime = GetTimeStamp(Convert.ToDateTime(orderNumber.order_list_get_response.order_list[j].last_ship_time)).ToString();//发货时间
+
+                                            orderModel.PddRemake = orderNumber.order_list_get_response.order_list[j].remark;//订单备注
+                                            orderModel.LocalRemake = "";//本地备注
+                                            orderModel.BuyOrderNo = "";//采购订单
+                                            orderModel.PurchasingAccount = "";//采购账户
+                                            orderModel.PurchasingPrice = "";//采购金额
+
+                                            orderModel.PurchasingState = "0";//采购状态
+                                            orderModel.PurchasingTime = "";//采购时间
+                                            orderModel.Shipping_name = "";//物流公司
+                                            orderModel.Tracking_number = "";//物流单号
+                                            orderModel.Yuliu1 = "";
+                                            orderModel.Yuliu2 = "";
+                                            orderModel.Yuliu3 = "";
+                                            orderModel.Yuliu4 = "";
+                                            orderModel.Yuliu5 = "";
+                                            DataTable orderTable = new DataTable();
+                                            // A lookup on OrderNo decides between insert and update,
+                                            // so repeated runs refresh an order instead of duplicating
+                                            // it.
+                                            orderTable = SQLiteHelper.QueryData("select * from Order_Info where OrderNo = '" + EscapeSql(orderNumber.order_list_get_response.order_list[j].order_sn) + "' ", Helper.GetValue("Order_Db"));
+                                            if (orderTable.Rows.Count == 0)
+                                            {
+                                                int num = Helper.Ins_Order_Info(orderModel);
+                                            }
+                                            else
+                                            {
+                                                int num = Helper.Up_Order_Info(orderModel);
+                                            }
                                         }
-                                        else if (orderNumber.order_list_get_response.order_list[j].order_status.ToString() == "2")
+                                        catch (Exception ex)
                                         {
-                                            orderModel.OrderState = "3";
-                                        }
-
-                                        // after_sales_status 1 is stored as "0"; every other value
-                                        // is copied as is.
-                                        if (orderNumber.order_list_get_response.order_list[j].after_sales_status.ToString() == "1")
-                                        {
-                                            orderModel.AfterSaleState = "0";
-                                        }
-                                        else
-                                        {
-                                            orderModel.AfterSaleState = orderNumber.order_list_get_response.order_list[j].after_sales_status.ToString();//售后状态
-                                        }
-
-                                        orderModel.AfterSaleNumber = "";//售后编号
-                                        orderModel.ReceiverPeople = orderNumber.order_list_get_response.order_list[j].receiver_name;//收货人
-
-                                        orderModel.ReceiverPhone = orderNumber.order_list_get_response.order_list[j].receiver_phone;//收货人手机号
-                                        // Province, city, town and street address are joined by
-                                        // single spaces. A null part adds nothing, which leaves a
-                                        // doubled space.
-                                        orderModel.ReceiverAddress = orderNumber.order_list_get_response.order_list[j].province + " " + orderNumber.order_list_get_response.order_list[j].city + " " + orderNumber.order_list_get_response.order_list[j].town + " " + orderNumber.order_list_get_response.order_list[j].receiver_address;//收货地址  
-
-                                        orderModel.GoodsNo = orderNumber.order_list_get_response.order_list[j].item_list[0].outer_goods_id;
-                                        // pay_time and last_ship_time arrive as date strings,
-                                        // parsed with the current culture and stored as seconds
-                                        // from GetTimeStamp.
-                                        orderModel.ChengTuanTime = GetTimeStamp(Convert.ToDateTime(orderNumber.order_list_get_response.order_list[j].pay_time)).ToString();//成交时间
-
-                                        orderModel.FaHuoTime = GetTimeStamp(Convert.ToDateTime(orderNumber.order_list_get_response.order_list[j].last_ship_time)).ToString();//发货时间
-
-                                        orderModel.PddRemake = orderNumber.order_list_get_response.order_list[j].remark;//订单备注
-                                        orderModel.LocalRemake = "";//本地备注
-                                        orderModel.BuyOrderNo = "";//采购订单
-                                        orderModel.PurchasingAccount = "";//采购账户
-                                        orderModel.PurchasingPrice = "";//采购金额
-
-                                        orderModel.PurchasingState = "0";//采购状态
-                                        orderModel.PurchasingTime = "";//采购时间
-                                        orderModel.Shipping_name = "";//物流公司
-                                        orderModel.Tracking_number = "";//物流单号
-                                        orderModel.Yuliu1 = "";
-                                        orderModel.Yuliu2 = "";
-                                        orderModel.Yuliu3 = "";
-                                        orderModel.Yuliu4 = "";
-                                        orderModel.Yuliu5 = "";
-                                        DataTable orderTable = new DataTable();
-                                        // A lookup on OrderNo decides between insert and update,
-                                        // so repeated runs refresh an order instead of duplicating
-                                        // it.
-                                        orderTable = SQLiteHelper.QueryData("select * from Order_Info where OrderNo = '" + EscapeSql(orderNumber.order_list_get_response.order_list[j].order_sn) + "' ", Helper.GetValue("Order_Db"));
-                                        if (orderTable.Rows.Count == 0)
-                                        {
-                                            int num = Helper.Ins_Order_Info(orderModel);
-                                        }
-                                        else
-                                        {
-                                            int num = Helper.Up_Order_Info(orderModel);
+                                            // An order that can't be read (no items, a time that doesn't parse) is
+                                            // noted and skipped; the rest of the page and the other shops go on.
+                                            errorStr = errorStr + "订单：" + orderNumber.order_list_get_response.order_list[j].order_sn + "," + ex.Message + "\r\n";
                                         }
                                     }
                                 }
@@ -280,6 +286,17 @@ namespace TianMaoTaoBao_WholePage.common
                                         break;
                                     }
                                 }
+                                // A window with more orders than one page holds is asked again for
+                                // its next page; the next window starts at page 1.
+                                if (orderNumber.order_list_get_response != null && orderNumber.order_list_get_response.has_next)
+                                {
+                                    pageNumber++;
+                                    l--;
+                                }
+                                else
+                                {
+                                    pageNumber = 1;
+                                }
                             }
                         }
                         pageNumber++;
@@ -288,6 +305,12 @@ namespace TianMaoTaoBao_WholePage.common
             }
             catch (Exception ex)
             {
+                errorStr = errorStr + ex.Message + "\r\n---------------------------------\r\n" + ex.StackTrace + "\r\n---------------------------------\r\n";
+            }
+            // Expired shops, skipped orders and what ended the pass go to the error log.
+            if (errorStr != "")
+            {
+                Helper.Write_txt(Directory.GetCurrentDirectory() + "\\ErrorRecordLog.txt", errorStr, 1);
             }
         }
 

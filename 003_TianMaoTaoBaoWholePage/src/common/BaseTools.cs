@@ -5,17 +5,15 @@ namespace TianMaoTaoBao_WholePage.common
 {
     public class BaseTools : PTTools.BaseTools
     {
-        private static DateTime dt = DateTime.MinValue;
-
         /// <summary>
         /// 等待，
         /// </summary>
         /// <param name="sec"></param>
         public static void wait(int sec)
         {
-            dt = DateTime.Now;
+            DateTime dt = DateTime.Now;
             // Spins until sec seconds pass, pumping messages so the UI stays live. Event handlers
-            // may run during the wait.
+            // may run during the wait, and wait again: each wait keeps its own start.
             while (dt.AddSeconds(sec) > DateTime.Now)
             {
                 Application.DoEvents();
