@@ -131,6 +131,11 @@ namespace Tests
                 AppInfo info = AppInfo.Load();
                 Assert.Equal("%e5%bc%a0+%e4%b8%89", info.BindLoginName);
                 Assert.Equal("p%26w", info.BindLonginPwd);
+                Assert.DoesNotContain("p%26w", File.ReadAllText(file));
+                // a file saved before the password was protected still loads
+                File.SetAttributes(file, FileAttributes.Normal);
+                File.WriteAllText(file, "{\"BindLoginName\":\"a\",\"BindLonginPwd\":\"p%26w\"}");
+                Assert.Equal("p%26w", AppInfo.Load().BindLonginPwd);
             }
             finally
             {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Collections.Generic;
+using System.Security.Cryptography;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 
@@ -15,7 +16,19 @@ namespace PTTools.Model
     public class AppInfo
     {
         public string BindLoginName = "";
+        [JsonIgnore]
         public string BindLonginPwd = "";
+
+        /// <summary>
+        /// BindLonginPwd as the file holds it, under the same key: protected for the current user
+        /// (DPAPI). A file saved before holds the plain value, which is read as it is.
+        /// </summary>
+        [JsonProperty("BindLonginPwd")]
+        private string BindLonginPwdProtected
+        {
+            get { return BindLonginPwd == null ? null : Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(BindLonginPwd), null, DataProtectionScope.CurrentUser)); }
+            set { try { BindLonginPwd = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(value), null, DataProtectionScope.CurrentUser)); } catch (Exception) { BindLonginPwd = value; } }
+        }
 
         public Dictionary<string, string> AllCategory = new Dictionary<string, string>();
 
