@@ -20,8 +20,8 @@ namespace Tests
             MonoConfig.Restore();
         }
 
-        // link, 商品标题, 商品价格, then "key=text" that the result's key holds ("|" stands for the
-        // SKU field separator): what the second requests brought.
+        // link, 商品标题, 商品价格, then "key=text" that the result's key holds, or "key==text" that
+        // it is ("|" stands for the SKU field separator): what the second requests brought.
         [Theory]
         [InlineData("http://item.taobao.com/item.htm?id=1001", "纯棉短袖T恤", "69.00",
             "商品SKU图构造=红色|M|//img.alicdn.com/bao/1001r.jpg|79.00|99.00|5|1001", "商品详情图=https://img.alicdn.com/bao/1001d1.jpg")]
@@ -36,6 +36,8 @@ namespace Tests
         [InlineData("https://product.suning.com/0000000001/000000006006.html", "男士休闲裤", "159.00", "商品原价=199.00")]
         [InlineData("https://weidian.com/item.html?itemID=7007", "手工皂", "25.00",
             "商品SKU图构造=玫瑰|--|https://si.geilicdn.com/7007a.jpg|30.00|25.00|15", "商品库存=40", "商品描述=手工制作", "商品详情图=https://si.geilicdn.com/7007d1.jpg")]
+        [InlineData("https://weidian.com/item.html?itemID=7017", "香薰蜡烛", "20.00",
+            "商品SKU图构造=--|图片色|--|https://si.geilicdn.com/7017a.jpg|28.00|20.00|9|", "颜色==图片色", "尺码==")]
         [InlineData("https://mobile.yangkeduo.com/goods.html?goods_id=8008", "数据线", "9.90",
             "商品SKU图构造=白色|1米|https://img.pddpic.com/8008w.jpg|9.90|12.90|100|8008", "商品详情图=https://img.pddpic.com/8008d1.jpg")]
         public void Get_ItemInfo_ReadsThePageAndItsSecondRequests(string link, string title, string price, params string[] fields)
@@ -48,7 +50,8 @@ namespace Tests
             {
                 string key = f.Substring(0, f.IndexOf('='));
                 Assert.True(d.ContainsKey(key), key + " missing");
-                Assert.Contains(f.Substring(key.Length + 1).Replace("|", "*M*-*FG3*"), d[key]);
+                string text = f.Substring(key.Length + 1).Replace("|", "*M*-*FG3*");
+                if (text.StartsWith("=")) Assert.Equal(text.Substring(1), d[key]); else Assert.Contains(text, d[key]);
             }
         }
 

@@ -244,21 +244,21 @@ namespace MoGuJie.AnalysisTools.PTTools
                     //尺码颜色
                     color = "--" + SP;
                     // With no sku array, a single row is made from item-level data with size
-                    // "图片色". Here Price1 takes origin_price, and originPrice takes special_price
-                    // when present.
+                    // "图片色". As in the sku rows, originPrice takes origin_price, and Price1 takes
+                    // special_price when present.
                     size = "图片色" + SP;
                     Price2 = "--" + SP;
 
                     ssskuImgRes = result.result.default_model.item_info.imgs[0] + SP;
 
-                    Price1 = result.result.default_model.item_info.origin_price + SP;
+                    originPrice = result.result.default_model.item_info.origin_price + SP;
                     if (result.result.default_model.item_info.special_price == null)
                     {
-                        originPrice = result.result.default_model.item_info.origin_price + SP;
+                        Price1 = result.result.default_model.item_info.origin_price + SP;
                     }
                     else
                     {
-                        originPrice = result.result.default_model.item_info.special_price + SP;
+                        Price1 = result.result.default_model.item_info.special_price + SP;
                     }
                     stockcount = result.result.default_model.item_info.stock + SP;
 
@@ -335,13 +335,16 @@ namespace MoGuJie.AnalysisTools.PTTools
                 else
                 {
                     //颜色----尺码----
+                    // size and Price2 still end with the row's field separator.
+                    size = size.Replace(SP, "");
+                    Price2 = Price2.Replace(SP, "");
                     if (size != "" && size != "--")
                     {
 
 
                         // size is whatever the last processed sku row or the no-sku branch left
                         // behind.
-                        dir.Add("颜色", size + "--");
+                        dir.Add("颜色", size);
 
                         if (Price2 != "" && Price2 != "--" && Price2 != "--*M*-*FG3*")
                         {
