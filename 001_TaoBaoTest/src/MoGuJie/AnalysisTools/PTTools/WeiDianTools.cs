@@ -114,9 +114,8 @@ namespace MoGuJie.AnalysisTools.PTTools
                             Price1 = sku_price1[ii].Replace("\"", "") + SP;
                             originPrice = sku_img[ii].Replace("\"", "") + SP;
 
-                            // Both conditions must hold for the zero branch, and they never can at
-                            // once. So the raw stock text is always used as found.
-                            if (sku_stockcount[ii] == null && sku_stockcount[ii] == "")
+                            // An empty stock text is written as zero.
+                            if (sku_stockcount[ii] == null || sku_stockcount[ii].Replace("\"", "") == "")
                             {
                                 stockcount = "0" + SP;
                             }
@@ -165,7 +164,7 @@ namespace MoGuJie.AnalysisTools.PTTools
                             Price1 = sku_price1[ii].Replace("\"", "") + SP;
                             originPrice = sku_img[ii].Replace("\"", "") + SP;
 
-                            if (sku_stockcount[ii] == null && sku_stockcount[ii] == "")
+                            if (sku_stockcount[ii] == null || sku_stockcount[ii].Replace("\"", "") == "")
                             {
                                 stockcount = "0" + SP;
                             }
@@ -445,12 +444,15 @@ namespace MoGuJie.AnalysisTools.PTTools
                 {
                     if (result_details.result.item_detail.desc_content[0].text.Contains("ISBN编号"))
                     {
-                        string st = result_details.result.item_detail.desc_content[0].text;
-                        // Takes the text after "ISBN编号:" up to the next space. The key is added
-                        // only when that label occurs.
+                        string st = result_details.result.item_detail.desc_content[0].text.Replace("ISBN编号：", "ISBN编号:");
+                        // Takes the text after "ISBN编号:" (either colon) up to the next space. The
+                        // key is added only when that label and a space after it occur.
                         List<string> st1 = BaseTools.str_FindStr(st, "ISBN编号:", " ", 0, true, false, false, "", "", "", "");
-                        string st2 = "ISBN编号:" + st1[0];
-                        dir.Add("商品属性", st2);
+                        if (st1.Count > 0)
+                        {
+                            string st2 = "ISBN编号:" + st1[0];
+                            dir.Add("商品属性", st2);
+                        }
 
                     }
 
