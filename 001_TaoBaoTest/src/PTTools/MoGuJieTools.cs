@@ -83,9 +83,10 @@ namespace PTTools
             Pat = "cids\":\"";
             End = "\"";
             ImgList = BaseTools.str_FindStr(GoodPageStr, Pat, End, 1);
-            // This indexes [0] without a count check, so a page with no cids marker throws here
-            // instead of returning partial data.
-            Dt.Add("分类ID", ImgList[0]);
+            if (ImgList.Count > 0)
+            {
+                Dt.Add("分类ID", ImgList[0]);
+            }
 
             //商品主图
             Pat = "topImages:";
@@ -310,7 +311,7 @@ namespace PTTools
             }
             // A price range is written only when low and high differ. For example, 59 and 89 give
             // "59~89". When only the high price is found, the result starts with "~".
-            if (yuanjgg != deject_price)
+            if (yuanjgg != "" && yuanjgg != deject_price)
             {
                 deject_price = deject_price + "~" + yuanjgg;
             }
@@ -397,8 +398,9 @@ namespace PTTools
                         {
                             string price = tu["nowprice"];
                             // Prices come in cents, so a decimal point goes before the last two
-                            // digits. For example, 12900 becomes 129.00. A value shorter than two
-                            // characters throws.
+                            // digits. For example, 12900 becomes 129.00. A shorter value is padded
+                            // with zeros first, so 5 becomes 0.05.
+                            price = price.PadLeft(3, '0');
                             price = price.Substring(0, price.Length - 2) + "." + price.Substring(price.Length - 2);
                             SKuStr = SKuStr + price + hang;
                         }
@@ -409,6 +411,7 @@ namespace PTTools
                         if (tu.ContainsKey("price"))
                         {
                             string price = tu["price"];
+                            price = price.PadLeft(3, '0');
                             price = price.Substring(0, price.Length - 2) + "." + price.Substring(price.Length - 2);
                             SKuStr = SKuStr + price + hang;
                         }
