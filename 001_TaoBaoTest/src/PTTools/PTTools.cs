@@ -330,12 +330,11 @@ namespace PTTools
         public bool BindingLogin(string UserName, string Pwd)
         {
             // Name and password are URL-encoded before storage, so readers of AppInfo must decode
-            // them; the stored values are not encrypted by this code. The method always returns
-            // true.
+            // them; AppInfo keeps the password protected in its file. The method returns false when
+            // the settings could not be saved.
             PTCommonTools.ptInfo.BindLoginName = HttpUtility.UrlEncode(UserName);
             PTCommonTools.ptInfo.BindLonginPwd = HttpUtility.UrlEncode(Pwd);
-            PTCommonTools.ptInfo.Save();
-            return true;
+            return PTCommonTools.ptInfo.Save();
         }
         /// <summary>
         /// 获取平台下的所有商品类目

@@ -57,7 +57,7 @@ namespace TalleRa
             psi.Arguments = args;
             try
             {
-                Process p = Process.Start(psi);
+                using (Process p = Process.Start(psi)) { }
             }
             catch (System.ComponentModel.Win32Exception e1)
             {

@@ -35,7 +35,8 @@ namespace PTTools.Model
         /// <summary>
         /// 将配置文件序列化保存
         /// </summary>
-        public void Save()
+        /// <returns>false when the file could not be written</returns>
+        public bool Save()
         {
             FileStream fs = null;
             try
@@ -65,22 +66,24 @@ namespace PTTools.Model
 
                 // The file is left hidden after every save.
                 File.SetAttributes(fileName, FileAttributes.Hidden);
+                return true;
             }
             catch (Exception e)
             {
-                // A failed save is only written to the console; the caller is not told.
+                // A failed save is written to the console and reported to the caller as false.
                 Console.WriteLine(e.Message);
                 if (fs != null)
                 {
                     fs.Close();
                 }
+                return false;
             }
         }
 
         /// <summary>
         /// Same as Save(), but writes to the path the caller gives.
         /// </summary>
-        public void Save(string fileName)
+        public bool Save(string fileName)
         {
             FileStream fs = null;
             try
@@ -103,6 +106,7 @@ namespace PTTools.Model
                 fs.Close();
 
                 File.SetAttributes(fileName, FileAttributes.Hidden);
+                return true;
             }
             catch (Exception e)
             {
@@ -111,6 +115,7 @@ namespace PTTools.Model
                 {
                     fs.Close();
                 }
+                return false;
             }
         }
 
@@ -141,7 +146,7 @@ namespace PTTools.Model
 
                         //关闭文件操作流
                         fs.Close();
-                        return appInfoObj;
+                        return appInfoObj ?? new AppInfo();
                     }
                 }
             }
@@ -180,7 +185,7 @@ namespace PTTools.Model
 
                         //关闭文件操作流
                         fs.Close();
-                        return appInfoObj;
+                        return appInfoObj ?? new AppInfo();
                     }
                 }
             }
