@@ -26,6 +26,11 @@ namespace Tests
                 "\"gallery\":[{\"type\":1,\"url\":\"https://p/1.jpg\"},{\"type\":2,\"url\":\"https://p/d.jpg\"}]," +
                 "\"sku\":[{\"sku_id\":1,\"specs\":[{\"spec_value\":\"红\"},{\"spec_value\":\"L\"}],\"thumb_url\":\"https://p/r.jpg\",\"group_price\":1990,\"normal_price\":2590,\"quantity\":5,\"goods_id\":123}]}",
                 "拼单T恤", "19.90", "https://t00img.yangkeduo.com/goods/a.jpeg", new[] { "红|L|19.90|25.90" } };
+            // A field that the answer leaves null (hd_thumb_url) is passed over.
+            yield return new object[] { "pdd",
+                "{\"goods_id\":124,\"goods_name\":\"拼单袜\",\"hd_thumb_url\":null,\"image_url\":\"https://p/b.jpg\",\"min_on_sale_group_price\":990," +
+                "\"sku\":[{\"sku_id\":2,\"specs\":[{\"spec_value\":\"白\"}],\"thumb_url\":\"\",\"group_price\":990,\"normal_price\":1290,\"quantity\":1,\"goods_id\":124}]}",
+                "拼单袜", "9.90", "https://p/b.jpg", new[] { "白|--|9.90|12.90" } };
             yield return new object[] { "K3",
                 "<title>连衣裙K1 - 网站</title><span>货号：</span><span>K-100</span><em>￥</em><b>58.00</b>" +
                 "<li class=\"tb-selected\"><img big=\"http://img.k3/1.jpg\"/><img big=\"http://img.k3/2.jpg\"/>下载记录</a>" +

@@ -25,7 +25,7 @@ namespace PTTools
 
         /// <summary>
         /// The input is JSON product data rather than HTML. Fields are mapped by top-level key, and
-        /// unknown keys are skipped. A key that appears twice makes Add throw.
+        /// unknown keys and null values are skipped. A key that appears twice makes Add throw.
         /// </summary>
         public Dictionary<string, string> Get_ItemInfo(string GoodPageStr, int Sku0, int IsGoodId_Code, int IsColor_SkuPic)
         {
@@ -36,6 +36,10 @@ namespace PTTools
             List<string> pingss = new List<string>();
             foreach (string key in pinduoduoJosn.Keys)
             {
+                if (pinduoduoJosn[key] == null)
+                {
+                    continue;
+                }
                 string keys = pinduoduoJosn[key].ToString();
                 switch (key)
                 {
