@@ -25,10 +25,18 @@ namespace Tests
         [Theory]
         [InlineData("http://item.taobao.com/item.htm?id=1001", "纯棉短袖T恤", "69.00",
             "商品SKU图构造=红色|M|//img.alicdn.com/bao/1001r.jpg|79.00|99.00|5|1001", "商品详情图=https://img.alicdn.com/bao/1001d1.jpg")]
+        // Main pictures without a category id, and a category id without main pictures.
+        [InlineData("https://item.taobao.com/item.htm?id=1002", "棉袜", "29.00", "商品主图=http://img.alicdn.com/bao/1002a.jpg")]
+        [InlineData("https://item.taobao.com/item.htm?id=1003", "围巾", "39.00", "TaobaoCateID=50000671")]
         [InlineData("https://detail.tmall.com/item.htm?id=2002", "加厚卫衣", "129.00",
             "商品SKU图构造=红色|L|http://img.alicdn.com/bao/2002r.jpg|139.00|159.00|2|2002", "商品详情图=https://img.alicdn.com/bao/2002d1.jpg")]
+        // Two picture lists: the first is the colour list.
+        [InlineData("https://detail.tmall.com/item.htm?id=2003", "连帽卫衣", "119.00",
+            "颜色=红色|http://img.alicdn.com/bao/2003r.jpg", "商品SKU图构造=红色|--|http://img.alicdn.com/bao/2003r.jpg|119.00|119.00|4|2003")]
         [InlineData("https://detail.1688.com/offer/3003.html", "女式风衣", "88.00",
             "商品SKU图构造=卡其|L|https://cbu01.alicdn.com/img/3003k.jpg|88.00|88.00|4|3003", "商品详情图=https://cbu01.alicdn.com/img/3003d1.jpg")]
+        // Two groups without pictures: the first is the size group.
+        [InlineData("https://detail.1688.com/offer/3004.html", "羽绒服", "158.00", "尺码=M", "商品SKU图构造=M|加厚|--|158.00|158.00|6|3004")]
         [InlineData("https://shop.mogujie.com/detail/1k4004", "碎花连衣裙", "89.00",
             "商品描述=夏季新款", "商品属性=材质:雪纺", "详情图=http://s11.mogucdn.com/p1/4004d1.jpg")]
         [InlineData("http://www.juanpi.com/deal/5005", "牛仔短裤", "49.00",

@@ -682,18 +682,17 @@ namespace PTTools
                         }
 
                         // A property group whose options carry picture links is stored as 颜色, any
-                        // other as 尺码. The ContainsKey check uses the property name, not these
-                        // keys, so a second group of the same kind makes Add throw.
+                        // other as 尺码; only the first group of each kind is kept.
                         if (Props.Contains("http:") || Props.Contains("https:"))
                         {
-                            if (!retrunResult.ContainsKey(str))
+                            if (!retrunResult.ContainsKey("颜色"))
                             {
                                 retrunResult.Add("颜色", Props);
                             }
                         }
                         else
                         {
-                            if (!retrunResult.ContainsKey(str))
+                            if (!retrunResult.ContainsKey("尺码"))
                             {
                                 retrunResult.Add("尺码", Props);
                             }

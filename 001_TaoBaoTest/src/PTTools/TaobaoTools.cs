@@ -138,11 +138,9 @@ namespace PTTools
             //创建商品主图
             Str = "<ul id=\"J_UlThumb\" class=\"tb-thumb tb-clearfix\">";
             End = "</ul>";
-            // This guard tests the category search result, not the thumbnail list, so main
-            // pictures are read only when data-catid was found.
+            st = BaseTools.str_FindStr(GoodPageStr, Str, End, 1, false, false, false, "", "", "", "");
             if (st != null && st.Count > 0)
             {
-                st = BaseTools.str_FindStr(GoodPageStr, Str, End, 1, false, false, false, "", "", "", "");
                 Str = "<img data-src=\"";
                 End = "\"";
                 st = BaseTools.str_FindStr(st[0], Str, End, 0, false, false, false, "", "", "_50x50.jpg", "");

@@ -209,8 +209,12 @@ namespace PTTools
                             Data_type.Add(data_value, Size_name);
                         }
                         // Example: 黑色*M*-*FG3*url1*M*-*FG2*白色, i.e. each name, optionally followed
-                        // by its swatch URL.
-                        rt.Add("颜色", Type_s);
+                        // by its swatch URL. Only the first image list is stored under 颜色, but
+                        // every list still fills Data_type.
+                        if (!rt.ContainsKey("颜色"))
+                        {
+                            rt.Add("颜色", Type_s);
+                        }
                     }
                 }
             }
