@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Text;
 using PTTools;
 using Xunit;
 
@@ -81,6 +82,8 @@ namespace Tests
                 string missing = Path.Combine(dir, "b.jpg");
                 Assert.False(tools.DownloadPicture("https://img.alicdn.com/bao/none.jpg", missing));
                 Assert.False(File.Exists(missing));
+                // A page that is not there reads as no text, not as an error message.
+                Assert.Equal("", tools.OpenUrl("https://img.alicdn.com/bao/none.htm", "Get", "", false, null, Encoding.UTF8));
             }
             finally
             {

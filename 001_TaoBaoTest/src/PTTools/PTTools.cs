@@ -459,7 +459,7 @@ namespace PTTools
         /// <param name="useCookie">if useCookie=true then http use cookie</param>
         /// <param name="Heards">自定义头信息</param>
         /// <param name="encodeing">返回编码格式</param>
-        /// <returns>http response string</returns>
+        /// <returns>http response string, "" on failure</returns>
         public string OpenUrl(string url, string Method, string postData,
             bool useCookie, Dictionary<string, string> Heards, Encoding encodeing)
         {
@@ -535,13 +535,11 @@ namespace PTTools
                 }
                 return strResult;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                // On failure the exception message is returned as if it were page text, so callers
-                // cannot tell an error from a page except by its content; parsers then search the
-                // message for their markers.
-                string strResult = ex.Message;
-                return strResult;
+                // On failure an empty text is returned, never an error message that a caller could
+                // take for a page: parsers then find none of their markers.
+                return "";
             }
         }
     }
