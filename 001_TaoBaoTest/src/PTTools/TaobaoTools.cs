@@ -732,8 +732,8 @@ namespace PTTools
                 {
                     // Each level is fetched from the server as it is walked, so this makes one
                     // request per non-leaf category down to the fourth level. Get_Category returns
-                    // null on error, and foreach then throws.
-                    c.ChildCategory = Get_Category(c.ID);
+                    // null on error; that level is then left empty and the walk goes on.
+                    c.ChildCategory = Get_Category(c.ID) ?? new Category_List();
                     foreach (Category c1 in c.ChildCategory)
                     {
                         // ParentCategory is set before getPath is called so the path can include
@@ -747,7 +747,7 @@ namespace PTTools
                         // which returns an empty list when the response has no 类目 block.
                         if (c.haveChildCate)
                         {
-                            c1.ChildCategory = Get_Category(c1.ID);
+                            c1.ChildCategory = Get_Category(c1.ID) ?? new Category_List();
                             foreach (Category c2 in c1.ChildCategory)
                             {
                                 c2.ParentCategory = c1;
@@ -757,7 +757,7 @@ namespace PTTools
                                 }
                                 if (c2.haveChildCate)
                                 {
-                                    c2.ChildCategory = Get_Category(c2.ID);
+                                    c2.ChildCategory = Get_Category(c2.ID) ?? new Category_List();
                                     foreach (Category c3 in c2.ChildCategory)
                                     {
                                         c3.ParentCategory = c2;
