@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using PTTools;
@@ -150,6 +151,12 @@ namespace Tests
         [Fact]
         public void DelAllPic_DeletesEveryPicture_BatchByBatch()
         {
+            // A delete that the server refuses (the token has expired) ends the pass with its answer.
+            Assert.Contains("页面跳转中", tb.Login("seller3", "pw-3"));
+            Task<string> refused = Task.Run(() => tb.DelAllPic());
+            Assert.True(refused.Wait(10000), "DelAllPic did not end");
+            Assert.Contains("\"success\":false", refused.Result);
+
             SignIn();
             // More pictures than one page of the list holds.
             Assert.True(Regex("pictureId", tb.OpenUrl(PictureList, "get", "", true, null, Encoding.UTF8)) >= 20);

@@ -3,7 +3,8 @@
 // category tree and its brands, publish templates, the picture space (upload, list, delete) and
 // item submission, shaped as TaobaoTools reads them. They answer from the data file's
 // "taobaoSeller" block:
-//   accounts    [{name, password}]: the post of the sign-in page answers the redirect page for these
+//   accounts    [{name, password, tokenExpired?}]: the post of the sign-in page answers the redirect
+//               page for these; the token of a tokenExpired account is refused by the picture delete
 //   categories  tree of {id, name, spell?, children [...] | brands [{id, name}], publish {title, items, catPath?}}
 //               publish is the template (uiConfig) of a leaf; catPath defaults to the tree path
 //   subProps    {pv: [controls]}: the async controls of an option whose uri is
@@ -27,6 +28,7 @@ namespace Sites
         private static readonly List<JObject> Uploaded = new List<JObject>();
         private static readonly HashSet<string> Deleted = new HashSet<string>();
         private static readonly List<JObject> Submitted = new List<JObject>();
+        private static readonly HashSet<string> ExpiredTokens = new HashSet<string>();
         private static readonly Encoding Gbk = Encoding.GetEncoding("gbk");
 
         /// <summary>The sign-in page sets _tb_token_; its post answers the redirect page for a known account.</summary>
@@ -39,7 +41,12 @@ namespace Sites
                 return "<html><head><title>淘宝网 - 淘！我喜欢</title></head><body><form id=\"J_Form\" method=\"post\"></form></body></html>";
             }
             string name = First(r, "TPL_username"), password = First(r, "TPL_password");
-            bool known = Block(r)["accounts"] is JArray a && a.OfType<JObject>().Any(x => (string)x["name"] == name && (string)x["password"] == password);
+            JObject account = (Block(r)["accounts"] as JArray ?? new JArray()).OfType<JObject>().FirstOrDefault(x => (string)x["name"] == name && (string)x["password"] == password);
+            bool known = account != null;
+            if (known && (bool?)account["tokenExpired"] == true)
+            {
+                ExpiredTokens.Add(First(r, "_tb_token_") ?? "");
+            }
             string page = known
                 ? "<html><head><title>页面跳转中</title><meta http-equiv=\"refresh\" content=\"0;url=https://www.taobao.com/\"></head><body></body></html>"
                 : "<html><head><title>淘宝网 - 淘！我喜欢</title></head><body><div class=\"error\">账户名或登录密码不正确</div></body></html>";
@@ -187,10 +194,14 @@ namespace Sites
             return new JObject { ["success"] = true, ["module"] = new JObject { ["total"] = all.Count, ["page"] = page, ["list"] = list } }.ToString(Formatting.None);
         }
 
-        /// <summary>Deletes the pictures named in file_ids (comma separated).</summary>
+        /// <summary>Deletes the pictures named in file_ids (comma separated); refuses an expired token.</summary>
         [Route("tadget.taobao.com/redaction/redaction/delete-ttt.json")]
         public static string PictureDelete(Request r)
         {
+            if (ExpiredTokens.Contains(r.Query["_tb_token_"] ?? ""))
+            {
+                return new JObject { ["success"] = false, ["message"] = "token expired" }.ToString(Formatting.None);
+            }
             HashSet<string> kept = new HashSet<string>(Pictures(r).Select(p => (string)p["pictureId"]));
             int n = 0;
             foreach (string id in (r.Query["file_ids"] ?? "").Split(','))

@@ -1557,8 +1557,8 @@ namespace PTTools
             {
                 // Each pass always requests page 1 of the picture list and deletes every id found
                 // there. Deleted pictures drop off the list, so the next pass sees the following
-                // batch. The loop ends only when a query returns no pictureId entries. If the
-                // server keeps returning the same ids, the loop never ends.
+                // batch. The loop ends when a query returns no pictureId entries, or when the
+                // server refuses a delete (an expired token, say): its answer is then returned.
                 System.Text.StringBuilder id = new System.Text.StringBuilder();
                 id.AppendFormat("https://tadget.taobao.com/redaction/redaction/json.json?&_tb_token_={0}&order_by=0&ignore_cat=1&client_type=&status=0&cat_id=0&page=1&cmd=json_batch_query&_input_charset=utf-8", _tb_token);
 
@@ -1589,6 +1589,10 @@ namespace PTTools
                 // "11%2C22%2C33".
                 url = "https://tadget.taobao.com/redaction/redaction/delete-ttt.json?&_tb_token_=" + _tb_token + "&cmd=json_batch_delete&force=true&file_ids=" + id.ToString();
                 Content = OpenUrl(url, "get", "", true, null, Encoding.GetEncoding("utf-8"));
+                if (Content.IndexOf("\"success\":true") == -1)
+                {
+                    return Content;
+                }
             }
             return "";
         }
