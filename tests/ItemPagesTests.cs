@@ -31,9 +31,9 @@ namespace Tests
         [InlineData("https://item.taobao.com/item.htm?id=1003", "围巾", "39.00", "TaobaoCateID=50000671")]
         [InlineData("https://detail.tmall.com/item.htm?id=2002", "加厚卫衣", "129.00",
             "商品SKU图构造=红色|L|http://img.alicdn.com/bao/2002r.jpg|139.00|159.00|2|2002", "商品详情图=https://img.alicdn.com/bao/2002d1.jpg")]
-        // Two picture lists: the first is the colour list.
+        // Two picture lists (the first is the colour list) and no main pictures.
         [InlineData("https://detail.tmall.com/item.htm?id=2003", "连帽卫衣", "119.00",
-            "颜色=红色|http://img.alicdn.com/bao/2003r.jpg", "商品SKU图构造=红色|--|http://img.alicdn.com/bao/2003r.jpg|119.00|119.00|4|2003")]
+            "商品主图=", "颜色=红色|http://img.alicdn.com/bao/2003r.jpg", "商品SKU图构造=红色|--|http://img.alicdn.com/bao/2003r.jpg|119.00|119.00|4|2003")]
         [InlineData("https://detail.1688.com/offer/3003.html", "女式风衣", "88.00",
             "商品SKU图构造=卡其|L|https://cbu01.alicdn.com/img/3003k.jpg|88.00|88.00|4|3003", "商品详情图=https://cbu01.alicdn.com/img/3003d1.jpg")]
         // Two groups without pictures: the first is the size group.

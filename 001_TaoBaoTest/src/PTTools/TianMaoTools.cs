@@ -118,7 +118,8 @@ namespace PTTools
             //获取主图
             fv = "<img src=\"";
             ff2 = ".jpg";
-            found = BaseTools.str_FindStr(found[0], fv, ff2, 0, false, false, false, "http:", ".jpg", "", "");
+            // A page without the thumbnail list gets an empty 商品主图.
+            found = BaseTools.str_FindStr(found.Count > 0 ? found[0] : "", fv, ff2, 0, false, false, false, "http:", ".jpg", "", "");
             string mainpic = "";
             foreach (string a1 in found)
             {
