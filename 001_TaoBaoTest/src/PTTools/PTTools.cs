@@ -92,10 +92,10 @@ namespace PTTools
         /// <returns></returns>
         public Dictionary<string, string> Get_ItemInfo(string GoodUrl, int IsPtCookie, int Sku0, int IsGoodId_Code, int IsColor_SkuPic, string softtype)
         {
-            // Only the taobao prefix is upgraded to https; the later prefix checks for the other
-            // sites compare against https forms exactly, so their http links fall through to
-            // substring checks or to the unsupported exception.
-            GoodUrl = GoodUrl.Replace("http://item.taobao.com", "https://item.taobao.com");
+            // The taobao, jd, tmall and 1688 links are upgraded to https, because the prefix checks
+            // below compare against the https forms exactly.
+            GoodUrl = GoodUrl.Replace("http://item.taobao.com", "https://item.taobao.com").Replace("http://item.jd.", "https://item.jd.")
+                .Replace("http://detail.tmall.", "https://detail.tmall.").Replace("http://detail.1688.com", "https://detail.1688.com").Replace("http://m.1688.com", "https://m.1688.com");
             Dictionary<string, string> returnResult = new Dictionary<string, string>();
             returnResult.Add("商品网址", GoodUrl);
             I_PtTools Pt = null;
@@ -431,16 +431,18 @@ namespace PTTools
                 httpWResponse = (HttpWebResponse)httpWRequest.GetResponse();
                 using (Stream responseStream = httpWResponse.GetResponseStream())
                 {
-                    // A failure during the copy skips Close, leaving the file open.
-                    FileStream fs = new FileStream(SavePath, FileMode.Create, FileAccess.Write);
-                    byte[] bArr = new byte[512];
-                    int size = 0;
-                    while ((size = responseStream.Read(bArr, 0, bArr.Length)) > 0)
+                    // The file is closed even when the copy fails.
+                    using (FileStream fs = new FileStream(SavePath, FileMode.Create, FileAccess.Write))
                     {
-                        fs.Write(bArr, 0, size);
+                        byte[] bArr = new byte[512];
+                        int size = 0;
+                        while ((size = responseStream.Read(bArr, 0, bArr.Length)) > 0)
+                        {
+                            fs.Write(bArr, 0, size);
+                        }
+                        fs.Close();
+                        fs.Dispose();
                     }
-                    fs.Close();
-                    fs.Dispose();
                 }
                 return true;
             }
@@ -739,9 +741,10 @@ namespace PTTools
                     string[] sumpros = retrunResult["商品属性"].Split(new string[] { "*M*-*FG2*" }, StringSplitOptions.RemoveEmptyEntries);
                     for (int k = 0; k < sumpros.Length; k++)
                     {
-                        // Splitting on ":" keeps only the text before a second colon, and a
-                        // repeated attribute name makes Add throw.
-                        sub.Add(sumpros[k].Split(':')[0], sumpros[k].Split(':')[1]);
+                        // Splitting on ":" keeps only the text before a second colon; for a
+                        // repeated attribute name, the first one wins.
+                        if (!sub.ContainsKey(sumpros[k].Split(':')[0]))
+                            sub.Add(sumpros[k].Split(':')[0], sumpros[k].Split(':')[1]);
                     }
                     retrunResult.Add("商品货号", sub["货号"]);
                 }

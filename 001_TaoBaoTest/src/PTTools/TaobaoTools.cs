@@ -231,9 +231,12 @@ namespace PTTools
                             // throws here.
                             StrPath0.Add(Sp2, Sp1);
                         }
-                        // 颜色 is added once per image row, so a page with two image rows throws on
-                        // the duplicate key.
-                        PS.Add("颜色", st1);
+                        // Only the first image row is stored under 颜色, but every row still fills
+                        // StrPath0.
+                        if (!PS.ContainsKey("颜色"))
+                        {
+                            PS.Add("颜色", st1);
+                        }
                     }
                 }
             }
@@ -355,9 +358,8 @@ namespace PTTools
                         PS.Add("尺码", st1);
                     }
                 }
-                // 多规格 is set only when an image colour row exists and more than two plain rows
-                // were found.
-                if (st.Count > 2 && PS.ContainsKey("颜色"))
+                // 多规格 is set when an image colour row and at least one plain row were found.
+                if (st.Count > 0 && PS.ContainsKey("颜色"))
                 {
                     PS.Add("多规格", "1");
                 }

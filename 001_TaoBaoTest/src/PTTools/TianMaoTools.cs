@@ -272,10 +272,9 @@ namespace PTTools
                     }
                 }
                 //该宝贝可以在多个地方购买，标示商品的属性有两种或两种以上，确定标识为多规格，现在适合颜色跟尺寸两种
-                if (found.Count > 2 && rt.ContainsKey("颜色"))
+                if (found.Count > 0 && rt.ContainsKey("颜色"))
                 {
-                    // Set only when more than two size-style lists were found and a colour list
-                    // exists.
+                    // Set when a colour list and at least one size-style list were found.
                     rt.Add("多规格", "1");
                 }
             }
