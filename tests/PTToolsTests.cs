@@ -39,6 +39,11 @@ namespace Tests
                 "<div class=\"propshowbox\"><a title=\"点击搜索：棉\">棉</a></div><a id=\"downl\">",
                 "连衣裙K1", "58.00", "http://img.k3/1.jpg" + FG2 + "http://img.k3/2.jpg",
                 new[] { "红|S|58.00|58.00", "红|M|58.00|58.00", "蓝|S|58.00|58.00", "蓝|M|58.00|58.00" } };
+            // No type span, no memo block, and size text whose last piece between 'm's is one character.
+            yield return new object[] { "K3",
+                "<title>毛衫K2 - 网站</title><em>￥</em><b>40.00</b><p class=\"bot b_size\">尺码：S 155-160cm M 160-165cm L 165-170cm XL 170-175cm XXL 175-180cm F</p>" +
+                "<p class=\"bot\">颜色：<span>黑</span></p>",
+                "毛衫K2", "40.00", "", new[] { "黑|S ,M ,L ,XL,XX,F|40.00|40.00" } };
             yield return new object[] { "bao66",
                 "<title>包包B - bao66</title><span>货号：B-7</span><em>¥</em>120<div class=\"img_slide\"><img data-big=\"http://img.b/1.jpg\"></div>下载记录</a>" +
                 "<p>颜色分类：红;蓝</p>",
@@ -56,10 +61,21 @@ namespace Tests
                 "<title>T恤X - 幸福街</title><span>货号：X-1</span><em>￥</em>39<!-- img list --><a href=\"http://img03.x/1_750x750.jpg\">下载记录</a>" +
                 "alt=\"风险提示：发货请找代发，私下交易有风险\"><p style=\"font-size:15px;\">好</p><div id=\"productmemo\"><li>尺码信息：<span>S;M</span><p>颜色分类：<b>黑 白</b>",
                 "T恤X", "39", "http://img03.x/1_750x750.jpg", new[] { "黑|S|39|39", "黑|M|39|39", "白|S|39|39", "白|M|39|39" } };
+            // No description block.
+            yield return new object[] { "xingfujie",
+                "<title>T恤Y - 幸福街</title><em>￥</em>29<div id=\"productmemo\"><li>尺码信息：<span>F</span><p>颜色分类：<b>灰</b>",
+                "T恤Y", "29", "", new[] { "灰|F|29|29" } };
             yield return new object[] { "go22mm",
                 "<title>凉鞋G-go2</title><meta property=\"og:product:price\" content=\"45\"/><div class=\"small-img-list\"><img src=\"http://img.g/1_220.jpg\"></div>" +
                 "<ul class=\"properties-box\"><li title=\"36\"></li><li title=\"37\"></li></ul><ul class=\"properties-box-c\"><li title=\"白\"></li></ul>",
                 "凉鞋G", "45", "http://img.g/1_750.jpg", new[] { "白|36|45|45", "白|37|45|45" } };
+            // Attribute items without the colon or the title: a single link, several links, plain text.
+            yield return new object[] { "go22mm",
+                "<title>拖鞋G2-go2</title><meta property=\"og:product:price\" content=\"30\"/><ul class=\"properties-box\"><li title=\"40\"></li></ul>" +
+                "<div class=\"details-item\"><ul><li class=\"a\"><a href=\"x\">棉</a></li><li class=\"b\"><a title=\"红\" href=\"x\">红</a><a title=\"蓝\" href=\"y\">蓝</a></li>" +
+                "<li class=\"c\">材质：棉</li><li class=\"d\" title=\"网布\">鞋面：网布</li><li class=\"e\">颜色：<a href=\"x\">红</a><a href=\"y\">蓝</a></li>" +
+                "<li class=\"f\" title=\"棉\">棉</li></ul></div>",
+                "拖鞋G2", "30", "", new[] { "--|40|30|30" } };
             yield return new object[] { "mmgg",
                 "<h1>毛衣M</h1><span class=\"mprice\">66</span><ul class=\"box_input_img\"><img src=\"https://img.m/1.jpg\"></ul>" +
                 "<div>尺码：</div><div><span>F</span></div><div>颜色分类：</div><div><span>灰</span></div>",
@@ -72,6 +88,11 @@ namespace Tests
                 "<title>童裙E-童装批发采购_生意网</title><meta property=\"og:product:price\" content=\"25\"><ul class=\"small-img-list\"><img src=\"http://img.e/1_220.jpg\"></ul>" +
                 "<span>身高</span><li>110</li></ul><span>颜色</span><li>粉</li></ul>",
                 "童裙E", "25", "http://img.e/1_750.jpg", new[] { "粉|110|25|25" } };
+            // An attribute whose title holds the name and the colon.
+            yield return new object[] { "3e3e",
+                "<title>童裤E2-童装批发采购_生意网</title><meta property=\"og:product:price\" content=\"35\"><span>身高</span><li>120</li></ul>" +
+                "<div class=\"details-item\"><ul><li class=\"li_20\" title=\"性别：女童\">性别：女童</li></ul></div>",
+                "童裤E2", "35", "", new[] { "--|120|35|35" } };
             yield return new object[] { "wbssfs",
                 "<title>卫衣W_我本时尚</title>￥<span style=\"font-size:16px;\">77</span>左图开始--><img src=\"upfile/1.jpg\">左图结束-->" +
                 "尺码：<td width=\"30%\" style=\"font-size:16px;\">XL&nbsp;订购量：\">会员资格审核通过后方可进行购物颜色：<input name='yanse' value='绿'></tr>",

@@ -85,7 +85,10 @@ namespace TaoBaoTest.PTTools
             endStr = "</span>";
             liststr = PTTools.BaseTools.str_FindStr(GoodPageStr, startStr, endStr, 1, false, false, false, "", "", "", "");
             // The leading ">" left by the class attribute match is stripped, along with newlines.
-            GoodType = liststr[0].Replace(">","").Replace("\n", "").Trim();
+            if (liststr.Count > 0)
+            {
+                GoodType = liststr[0].Replace(">","").Replace("\n", "").Trim();
+            }
             dic.Add("商品类型", GoodType);
             //取出商品描述
             string GoodDesc = "";
@@ -94,7 +97,7 @@ namespace TaoBaoTest.PTTools
             liststr = PTTools.BaseTools.str_FindStr(GoodPageStr, startStr, endStr, 1, false, false, false, "", "", "", "");
             startStr = "\">";
             endStr = "</p>";
-            liststr = PTTools.BaseTools.str_FindStr(liststr[0], startStr, endStr, 1, false, false, false, "", "", "", "");
+            liststr = PTTools.BaseTools.str_FindStr(liststr.Count > 0 ? liststr[0] : "", startStr, endStr, 1, false, false, false, "", "", "", "");
             if (liststr.Count > 0)
             {
                 // The first 57 characters of the description paragraph are skipped, and text of 57
@@ -155,8 +158,9 @@ namespace TaoBaoTest.PTTools
             {
                 var tmplist = liststr[0].Replace("尺码：","").Replace("\n", "").Trim();
                 // Size text longer than 50 characters that contains 'm' is split on 'm', and each
-                // non-blank piece keeps its first two characters. For example, "36 230mm 37 235mm
-                // ..." gives pieces that start "36", "37", and so on.
+                // non-blank piece keeps its first two characters (a one-character piece is kept
+                // whole). For example, "36 230mm 37 235mm ..." gives pieces that start "36", "37",
+                // and so on.
                 if(tmplist.Length>50 && tmplist.Contains("m"))
                 {
                     var dd = tmplist.Split('m');
@@ -165,7 +169,7 @@ namespace TaoBaoTest.PTTools
                     {
                         if (dd[i].Trim() != "")
                         {
-                            ddd += dd[i].Trim().Substring(0, 2)+",";
+                            ddd += dd[i].Trim().Substring(0, Math.Min(2, dd[i].Trim().Length))+",";
                         }
                     }
                     // The trailing comma is removed. The whole result is one list entry, so "商品尺码"

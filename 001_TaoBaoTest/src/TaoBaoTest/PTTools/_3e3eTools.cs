@@ -227,8 +227,12 @@ namespace TaoBaoTest.PTTools
             foreach (string t in found)
             {
                 // Each match looks like 'value">name'. Index 1 is the name and index 0 is the
-                // value, so the text is written as "name：value". A match with no '>' throws here.
+                // value, so the text is written as "name：value". A match with no '>' is skipped.
                 string[] _tarr = t.Split('>');
+                if (_tarr.Length < 2)
+                {
+                    continue;
+                }
                 string _stxt = _tarr[1].Replace("\n", "") + "：" + _tarr[0].Replace("\"", "");
                 if (a007 != "")
                 {

@@ -246,10 +246,18 @@ namespace TaoBaoTest.PTTools
                         tb = "\">";
                         te = "：";
                         List<string> _aa = BaseTools.str_FindStr(t, tb, te);
+                        if (_aa.Count == 0)
+                        {
+                            continue;
+                        }
                         string _aatxt = _aa[0].Replace("\n", "").Trim();
                         tb = "title=";
                         te = "\">";
                         List<string> _aax = BaseTools.str_FindStr(t, tb, te);
+                        if (_aax.Count == 0)
+                        {
+                            continue;
+                        }
                         string _aaxtxt = _aax[0].Replace("\"", "").Trim();
                         // a007 is built with a leading "*M*-*FG2*" every time, so unlike the other
                         // fields it starts with the separator.
@@ -264,8 +272,12 @@ namespace TaoBaoTest.PTTools
                             _s = "<a" + mim.Result("$1") + ">";
                         }
                         string _ss = _a[0].Replace(_s, "").Replace("\n", "").Trim();
-                        // This needs a full-width '：' in the text, otherwise index 1 throws.
+                        // Text without a full-width '：' has no name and value, and is skipped.
                         string[] _ssarr = _ss.Split('：');
+                        if (_ssarr.Length < 2)
+                        {
+                            continue;
+                        }
                         string _sss = _ssarr[0].Trim() + ":" + _ssarr[1].Trim();
                         a007 = a007 + "*M*-*FG2*" + _sss;
                     }
@@ -275,10 +287,18 @@ namespace TaoBaoTest.PTTools
                     tb = "\">";
                     te = "：";
                     List<string> _aa = BaseTools.str_FindStr(t, tb, te);
+                    if (_aa.Count == 0)
+                    {
+                        continue;
+                    }
                     string _aatxt = _aa[0].Replace("\n", "").Trim();
                     tb = "title=";
                     te = "\">";
                     List<string> _aax = BaseTools.str_FindStr(t, tb, te);
+                    if (_aax.Count == 0)
+                    {
+                        continue;
+                    }
                     string _aaxtxt = _aax[0].Replace("\"", "").Trim();
                     a007 = a007 + "*M*-*FG2*" + _aatxt + ":" + _aaxtxt;
                 }

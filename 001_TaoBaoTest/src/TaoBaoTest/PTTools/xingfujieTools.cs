@@ -96,10 +96,9 @@ namespace TaoBaoTest.PTTools
                 rightStr = "</p>";
                 list = BaseTools.str_FindStr(list[0], leftStr, rightStr);
             }
-            // list[0] is read without a count check, so a page with no description block, or no
-            // "15px;" paragraph inside it, throws here. The "<br />" tags are removed from the
-            // stored text.
-            dic.Add("商品描述", list[0].Replace("<br />", ""));
+            // A page with no description block, or no "15px;" paragraph inside it, gets an empty
+            // description. The "<br />" tags are removed from the stored text.
+            dic.Add("商品描述", list.Count > 0 ? list[0].Replace("<br />", "") : "");
             #endregion
             //详情图
             #region
