@@ -21,8 +21,8 @@ namespace Tests
             MonoConfig.Restore();
         }
 
-        // link, 商品标题, 商品价格, then "key=text" that the result's key holds, or "key==text" that
-        // it is ("|" stands for the SKU field separator): what the second requests brought.
+        // link, 商品标题, 商品价格 (null: none), then "key=text" that the result's key holds, or
+        // "key==text" that it is ("|" stands for the SKU field separator): what the second requests brought.
         [Theory]
         [InlineData("http://item.taobao.com/item.htm?id=1001", "纯棉短袖T恤", "69.00",
             "商品SKU图构造=红色|M|//img.alicdn.com/bao/1001r.jpg|79.00|99.00|5|1001", "商品详情图=https://img.alicdn.com/bao/1001d1.jpg")]
@@ -42,7 +42,10 @@ namespace Tests
             "商品描述=夏季新款", "商品属性=材质:雪纺", "详情图=http://s11.mogucdn.com/p1/4004d1.jpg")]
         [InlineData("http://www.juanpi.com/deal/5005", "牛仔短裤", "49.00",
             "商品颜色=蓝色", "商品尺码=M*M*-*FG2*L", "商品SKU图=http://goods.juanpi.com/5005b_800x800.jpg")]
+        [InlineData("http://www.juanpi.com/deal/5006", "阔腿裤", "59.00", "商品SKU图=http://goods.juanpi.com/5006b_800x800.jpg", "商品属性=材质")]
         [InlineData("https://product.suning.com/0000000001/000000006006.html", "男士休闲裤", "159.00", "商品原价=199.00")]
+        [InlineData("https://product.suning.com/0000000001/000000006007.html", "男士衬衫", null,
+            "商品价格存在=0", "商品颜色=白色", "商品尺码=39", "商品属性=货号:D6007")]
         [InlineData("https://weidian.com/item.html?itemID=7007", "手工皂", "25.00",
             "商品SKU图构造=玫瑰|--|https://si.geilicdn.com/7007a.jpg|30.00|25.00|15", "商品库存=40", "商品描述=手工制作", "商品详情图=https://si.geilicdn.com/7007d1.jpg")]
         [InlineData("https://weidian.com/item.html?itemID=7017", "香薰蜡烛", "20.00",
@@ -54,7 +57,7 @@ namespace Tests
             Dictionary<string, string> d = new PTCommonTools().Get_ItemInfo(link, 0, 0, 0, 0, "0");
 
             Assert.Equal(title, d["商品标题"]);
-            Assert.Equal(price, d["商品价格"]);
+            Assert.Equal(price, d.ContainsKey("商品价格") ? d["商品价格"] : null);
             foreach (string f in fields)
             {
                 string key = f.Substring(0, f.IndexOf('='));

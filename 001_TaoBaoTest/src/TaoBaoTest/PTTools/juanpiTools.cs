@@ -224,6 +224,11 @@ namespace TaoBaoTest.PTTools
                 startStr = "https://";
                 endStr = "_800x800.jpg";
                 List<string> pic = K3CommonTools.DelRepeatData(PTTools.BaseTools.str_FindStr(caiji, startStr, endStr, 0, false, false, false, "https://", "_800x800.jpg", "", ""));
+                // A picture that is not an https "_800x800.jpg" address is kept as it is.
+                if (pic.Count == 0)
+                {
+                    pic.Add(caiji);
+                }
                 if (tmp4 != "")
                 {
                     // https is rewritten to http. The same string goes into tmp4 and picPath, so
@@ -262,8 +267,12 @@ namespace TaoBaoTest.PTTools
                 startStr = "\">";
                 endStr = "：";
                 // Only the text before the full-width colon in each cell is kept, giving the
-                // attribute name.
+                // attribute name; a cell without the colon has no name and is skipped.
                 List<String> ls = PTTools.BaseTools.str_FindStr(item, startStr, endStr, 0, false, false, false, "", "", "", "");
+                if (ls.Count == 0)
+                {
+                    continue;
+                }
                 if (tmp5 != "")
                 {
                     tmp5 += "*M*-*FG2*" + ls[0];

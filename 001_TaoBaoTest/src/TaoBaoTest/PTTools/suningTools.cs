@@ -152,9 +152,11 @@ namespace TaoBaoTest.PTTools
             leftStr = "promotionPrice\":\"";
             rightStr = "\"";
             value = K3CommonTools.DelRepeatData(BaseTools.str_FindStr(value2, leftStr, rightStr, 0));
-            // Indexes the first match without a count check, so a price response with no
-            // promotionPrice throws here before any fallback runs.
-            text2 = value[0];
+            // A price response with no promotionPrice leaves text2 empty.
+            if (value.Count > 0)
+            {
+                text2 = value[0];
+            }
             leftStr = "refPrice\":\"";
             rightStr = "\"";
             // refPrice is tried first and netPrice only when refPrice has no match; whichever is
@@ -286,9 +288,9 @@ namespace TaoBaoTest.PTTools
                 // colour swatch source.
                 value = BaseTools.str_FindStr(skuBlocks[0], leftStr, rightStr, 0, false, false, false, "http:", "", "60x60", "800x800");
                 // A first entry of exactly "http:" means the first swatch had an empty src; it is
-                // then replaced with the first main picture. This indexes value[0], so a colour
-                // block with no src attribute throws.
-                if (value[0] == "http:")
+                // then replaced with the first main picture. A colour block with no src attribute
+                // gives an empty SKU picture field.
+                if (value.Count > 0 && value[0] == "http:")
                 {
                     if (dictionary.ContainsKey("商品主图"))
                     {
@@ -380,10 +382,9 @@ namespace TaoBaoTest.PTTools
             }
             // text8 is reused here; the weight it held was already spent building the price URL.
             text8 = "";
-            // Names and values are paired by index, so list8 must have at least as many entries as
-            // list4; a name without a matching value cell throws ArgumentOutOfRangeException.
+            // Names and values are paired by index; names past the last value cell are left out.
             // Example: names ["材质","产地"] with values ["棉","上海"] give "材质:棉*M*-*FG2*产地:上海".
-            for (i = 0; i < list4.Count; i++)
+            for (i = 0; i < list4.Count && i < list8.Count; i++)
             {
                 if (text8 != "")
                 {
