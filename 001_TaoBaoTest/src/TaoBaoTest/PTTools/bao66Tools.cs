@@ -96,8 +96,9 @@ namespace TaoBaoTest.PTTools
             te = "</p>";
             found = BaseTools.str_FindStr(GoodPageStr, tb, te, 1);
             string a004 = "";
-            // Colours come from one ';'-separated line. A trailing ';' gives an empty last entry.
-            if (found.Count > 0) { myColor = found[0].Replace("\n", "").Trim().Split(';').ToList(); }
+            // Colours come from one ';'-separated line. Empty entries, such as the one after a
+            // trailing ';', are dropped.
+            if (found.Count > 0) { myColor = found[0].Replace("\n", "").Trim().Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToList(); }
             else { myColor = null; }
             if (myColor != null && myColor.Count > 0)
             {

@@ -57,9 +57,12 @@ namespace TaoBaoTest.PTTools
                 tb = "<span>";
                 te = "</span>";
                 found = BaseTools.str_FindStr(found[0], tb, te, 1, false, false, false, "", "", "\"");
-                // found[0] throws if the presentPrice block has no <span>.
-                myMerchantprice = found[0];
-                mydic.Add("商品原价", myMerchantprice);
+                // A presentPrice block with no <span> gives no original price.
+                if (found.Count > 0)
+                {
+                    myMerchantprice = found[0];
+                    mydic.Add("商品原价", myMerchantprice);
+                }
             }
             else
             {
