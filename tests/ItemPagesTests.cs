@@ -22,7 +22,8 @@ namespace Tests
         }
 
         // link, 商品标题, 商品价格 (null: none), then "key=text" that the result's key holds, or
-        // "key==text" that it is ("|" stands for the SKU field separator): what the second requests brought.
+        // "key==text" that it is ("|" stands for the SKU field separator): what the second
+        // requests brought.
         [Theory]
         [InlineData("http://item.taobao.com/item.htm?id=1001", "纯棉短袖T恤", "69.00",
             "商品SKU图构造=红色|M|//img.alicdn.com/bao/1001r.jpg|79.00|99.00|5|1001", "商品详情图=https://img.alicdn.com/bao/1001d1.jpg")]

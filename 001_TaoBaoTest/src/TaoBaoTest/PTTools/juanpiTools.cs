@@ -224,7 +224,7 @@ namespace TaoBaoTest.PTTools
                 startStr = "https://";
                 endStr = "_800x800.jpg";
                 List<string> pic = K3CommonTools.DelRepeatData(PTTools.BaseTools.str_FindStr(caiji, startStr, endStr, 0, false, false, false, "https://", "_800x800.jpg", "", ""));
-                // A picture that is not an https "_800x800.jpg" address is kept as it is.
+                // A picture that is not an https "_800x800.jpg" address is taken whole.
                 if (pic.Count == 0)
                 {
                     pic.Add(caiji);
