@@ -42,176 +42,172 @@ namespace TaoBaoTest.PTTools
         /// </summary>
         public Dictionary<string, string> Get_ItemInfo(string GoodPageStr, int Sku0, int IsGoodId_Code, int IsColor_SkuPic)
         {
-            Dictionary<string, string> dictionary = new Dictionary<string, string>();
+            Dictionary<string, string> dic = new Dictionary<string, string>();
             List<string> list = new List<string>();
-            List<string> list2 = new List<string>();
-            List<string> list3 = new List<string>();
-            string text = "";
-            string text2 = "";
-            Dictionary<string, string> result;
-            List<string> list4;
-            int i;
+            List<string> clrlist = new List<string>();
+            List<string> picPath = new List<string>();
+            string originalPrice = "";
+            string promotionPrice = "";
             //start product title
             string leftStr = "\"itemDisplayName\":\"";
             string rightStr = "\"";
-            List<string> value = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
-            if (value.Count > 0)
+            List<string> liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
+            if (liststr.Count > 0)
             {
                 //product title has been obtained
-                dictionary.Add("商品标题", value[0]);
+                dic.Add("商品标题", liststr[0]);
             }
             else
             {
-                dictionary.Add("商品存在", "0");
-                result = dictionary;
-                return result;
+                dic.Add("商品存在", "0");
+                return dic;
             }
             //start product code
             leftStr = "货号</span> </div> </td> <td class=\"val\">";
             rightStr = "</td>";
-            value = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
-            if (value.Count > 0)
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
+            if (liststr.Count > 0)
             {
                 //product code has been obtained
-                dictionary.Add("商品货号", value[0]);
+                dic.Add("商品货号", liststr[0]);
             }
             //start product catagory
             leftStr = "\"prdTypeVal\":\"";
             rightStr = "\"";
-            value = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
-            string text3 = "";
-            if (value.Count > 0)
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
+            string category = "";
+            if (liststr.Count > 0)
             {
-                text3 = value[0];
+                category = liststr[0];
                 // The literal "textContent" is treated as an empty category, so the partNumber
                 // fallback below takes over.
-                if (text3 == "textContent")
+                if (category == "textContent")
                 {
-                    text3 = "";
+                    category = "";
                 }
             }
             leftStr = "\"partNumber\":\"";
             rightStr = "\"";
-            value = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
-            string text4 = "";
-            if (value.Count > 0)
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
+            string partNumber = "";
+            if (liststr.Count > 0)
             {
-                text4 = value[0];
+                partNumber = liststr[0];
             }
             leftStr = "\"vendorCode\":\"";
             rightStr = "\"";
-            value = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
-            string text5 = "";
-            if (value.Count > 0)
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
+            string vendorCode = "";
+            if (liststr.Count > 0)
             {
-                text5 = value[0];
+                vendorCode = liststr[0];
             }
             leftStr = "\"cmmdtyType\":\"";
             rightStr = "\"";
-            value = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
-            string text6 = "";
-            if (value.Count > 0)
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
+            string cmmdtyType = "";
+            if (liststr.Count > 0)
             {
-                text6 = value[0];
+                cmmdtyType = liststr[0];
             }
             leftStr = "\"catenIds\":\"";
             rightStr = "\"";
-            value = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
-            string text7 = "";
-            if (value.Count > 0)
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
+            string catenIds = "";
+            if (liststr.Count > 0)
             {
-                text7 = value[0];
+                catenIds = liststr[0];
             }
             leftStr = "\"weight\":\"";
             rightStr = "\"";
-            value = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
-            string text8 = "";
-            if (value.Count > 0)
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
+            string weight = "";
+            if (liststr.Count > 0)
             {
-                text8 = value[0];
+                weight = liststr[0];
             }
             leftStr = "a gid=\"";
             rightStr = "\"";
-            value = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
-            string text9 = "";
-            if (value.Count > 0)
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
+            string gid = "";
+            if (liststr.Count > 0)
             {
-                text9 = value[0];
+                gid = liststr[0];
             }
             // Category falls back to the part number, so the price URL never has an empty first
             // segment when partNumber was found.
-            if (text3 == "")
+            if (category == "")
             {
-                text3 = text4;
+                category = partNumber;
             }
             // Every value read above is spliced into the price request path in this order; an
             // empty value just leaves an empty segment between underscores rather than failing
             // early.
-            string str = "http://pas.suning.com/nspcsale_2_" + text3 + "_" + text4 + "_" + text5 + "_30_022_0220101_" + text9 + "_1000289_9281_12250_" + text6 + "___" + text7 + "_" + text8 + "_1_.html?callback=pcData";
-            string value2 = OpenUrl(str, "Get");
+            string priceUrl = "http://pas.suning.com/nspcsale_2_" + category + "_" + partNumber + "_" + vendorCode + "_30_022_0220101_" + gid + "_1000289_9281_12250_" + cmmdtyType + "___" + catenIds + "_" + weight + "_1_.html?callback=pcData";
+            string priceReply = OpenUrl(priceUrl, "Get");
             leftStr = "promotionPrice\":\"";
             rightStr = "\"";
-            value = K3CommonTools.DelRepeatData(BaseTools.str_FindStr(value2, leftStr, rightStr, 0));
-            // A price response with no promotionPrice leaves text2 empty.
-            if (value.Count > 0)
+            liststr = K3CommonTools.DelRepeatData(BaseTools.str_FindStr(priceReply, leftStr, rightStr, 0));
+            // A price response with no promotionPrice leaves promotionPrice empty.
+            if (liststr.Count > 0)
             {
-                text2 = value[0];
+                promotionPrice = liststr[0];
             }
             leftStr = "refPrice\":\"";
             rightStr = "\"";
             // refPrice is tried first and netPrice only when refPrice has no match; whichever is
             // found becomes the original price.
-            value = K3CommonTools.DelRepeatData(BaseTools.str_FindStr(value2, leftStr, rightStr, 0));
-            if (value.Count == 0)
+            liststr = K3CommonTools.DelRepeatData(BaseTools.str_FindStr(priceReply, leftStr, rightStr, 0));
+            if (liststr.Count == 0)
             {
                 leftStr = "netPrice\":\"";
                 rightStr = "\"";
-                value = K3CommonTools.DelRepeatData(BaseTools.str_FindStr(value2, leftStr, rightStr, 0));
+                liststr = K3CommonTools.DelRepeatData(BaseTools.str_FindStr(priceReply, leftStr, rightStr, 0));
             }
             // Original and current price are added together or not at all; without a reference
             // price only the flag "商品价格存在" = "0" is set, even if a promotion price was found.
-            if (value.Count > 0)
+            if (liststr.Count > 0)
             {
-                text = value[0];
-                dictionary.Add("商品原价", text);
-                dictionary.Add("商品价格", text2);
+                originalPrice = liststr[0];
+                dic.Add("商品原价", originalPrice);
+                dic.Add("商品价格", promotionPrice);
             }
             else
             {
-                dictionary.Add("商品价格存在", "0");
+                dic.Add("商品价格存在", "0");
             }
             leftStr = "class=\"imgzoom-thumb-main\"";
             rightStr = "</ul>";
             // The extra arguments rewrite "https:" to "http:" inside the captured thumbnail block
             // before the picture URLs are cut out of it.
-            value = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr, 1, false, false, false, "", "", "https:", "http:");
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr, 1, false, false, false, "", "", "https:", "http:");
             leftStr = "src-large=\"";
             rightStr = ".jpg";
-            if (value.Count > 0)
+            if (liststr.Count > 0)
             {
                 // Each large picture URL is rebuilt with an "http:" prefix and a ".jpg" suffix,
                 // since the markers themselves are not part of the match.
-                value = BaseTools.str_FindStr(value[0], leftStr, rightStr, 0, false, false, false, "http:", ".jpg");
+                liststr = BaseTools.str_FindStr(liststr[0], leftStr, rightStr, 0, false, false, false, "http:", ".jpg");
             }
             else
             {
-                // Searching an empty string keeps value as an empty list, so the main-picture
+                // Searching an empty string keeps liststr as an empty list, so the main-picture
                 // field is still added, as an empty string.
-                value = BaseTools.str_FindStr("", leftStr, rightStr, 0, false, false, false, "http:", ".jpg");
+                liststr = BaseTools.str_FindStr("", leftStr, rightStr, 0, false, false, false, "http:", ".jpg");
             }
-            string text10 = "";
-            foreach (string item in value)
+            string mainPics = "";
+            foreach (string item in liststr)
             {
-                if (text10 != "")
+                if (mainPics != "")
                 {
                     // All multi-value fields are joined with the separator "*M*-*FG2*"; downstream
                     // splitting depends on this exact token.
-                    text10 = text10 + "*M*-*FG2*" + item;
+                    mainPics = mainPics + "*M*-*FG2*" + item;
                     continue;
                 }
-                text10 = item;
+                mainPics = item;
             }
-            dictionary.Add("商品主图", text10);
+            dic.Add("商品主图", mainPics);
             leftStr = "\"pro-detail-pics";
             rightStr = "\"J-procon-param";
             List<string> source = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr, 1, false, false, false, "", "", "https:", "http:");
@@ -225,182 +221,179 @@ namespace TaoBaoTest.PTTools
             {
                 source = BaseTools.str_FindStr("", leftStr, rightStr, 0);
             }
-            string text11 = "";
-            foreach (string item2 in source)
+            string detailPics = "";
+            foreach (string item in source)
             {
-                string line = item2;
-                if (!item2.Contains("http:"))
+                string line = item;
+                if (!item.Contains("http:"))
                 {
                     line = "http:" + line;
                 }
-                if (text11 != "")
+                if (detailPics != "")
                 {
-                    text11 = text11 + "*M*-*FG2*" + line;
+                    detailPics = detailPics + "*M*-*FG2*" + line;
                     continue;
                 }
-                text11 = line;
+                detailPics = line;
             }
-            dictionary.Add("商品详情图", text11);
+            dic.Add("商品详情图", detailPics);
             //start product SKU
             leftStr = "tip-infor";
             rightStr = "</li> </ul> <input";
-            value = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr, 0);
-            List<string> skuBlocks = value;
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr, 0);
+            List<string> skuBlocks = liststr;
             // Two "tip-infor" blocks are read as colour first, size second; one block is read as
             // colours only; any other count yields no size, colour or SKU picture fields.
-            if (value.Count == 2)
+            if (liststr.Count == 2)
             {
                 // 搜索尺码
                 leftStr = "title=\"";
                 rightStr = "\"";
-                value = BaseTools.str_FindStr(skuBlocks[1], leftStr, rightStr, 0);
-                list = value;
-                string text12 = "";
-                foreach (string item in value)
+                liststr = BaseTools.str_FindStr(skuBlocks[1], leftStr, rightStr, 0);
+                list = liststr;
+                string sizeText = "";
+                foreach (string item in liststr)
                 {
-                    if (text12 != "")
+                    if (sizeText != "")
                     {
-                        text12 = text12 + "*M*-*FG2*" + item;
+                        sizeText = sizeText + "*M*-*FG2*" + item;
                         continue;
                     }
-                    text12 = item;
+                    sizeText = item;
                 }
-                dictionary.Add("商品尺码", text12);
+                dic.Add("商品尺码", sizeText);
                 // 搜索颜色
                 leftStr = "title=\"";
                 rightStr = "\"";
-                value = BaseTools.str_FindStr(skuBlocks[0], leftStr, rightStr, 0);
-                list2 = value;
-                string text13 = "";
-                foreach (string item in value)
+                liststr = BaseTools.str_FindStr(skuBlocks[0], leftStr, rightStr, 0);
+                clrlist = liststr;
+                string colorText = "";
+                foreach (string item in liststr)
                 {
-                    if (text13 != "")
+                    if (colorText != "")
                     {
-                        text13 = text13 + "*M*-*FG2*" + item;
+                        colorText = colorText + "*M*-*FG2*" + item;
                         continue;
                     }
-                    text13 = item;
+                    colorText = item;
                 }
-                dictionary.Add("商品颜色", text13);
+                dic.Add("商品颜色", colorText);
                 leftStr = "src=\"";
                 rightStr = "\"";
                 // Swaps the "60x60" thumbnail size for "800x800" and prefixes "http:" to every
                 // colour swatch source.
-                value = BaseTools.str_FindStr(skuBlocks[0], leftStr, rightStr, 0, false, false, false, "http:", "", "60x60", "800x800");
+                liststr = BaseTools.str_FindStr(skuBlocks[0], leftStr, rightStr, 0, false, false, false, "http:", "", "60x60", "800x800");
                 // A first entry of exactly "http:" means the first swatch had an empty src; it is
                 // then replaced with the first main picture. A colour block with no src attribute
                 // gives an empty SKU picture field.
-                if (value.Count > 0 && value[0] == "http:")
+                if (liststr.Count > 0 && liststr[0] == "http:")
                 {
-                    if (dictionary.ContainsKey("商品主图"))
+                    if (dic.ContainsKey("商品主图"))
                     {
-                        value[0] = Helper.splitSpecial(dictionary["商品主图"], Helper.split_str1, true)[0];
-                        list3 = value;
-                        string text14 = "";
-                        foreach (string item in value)
+                        liststr[0] = Helper.splitSpecial(dic["商品主图"], Helper.split_str1, true)[0];
+                        picPath = liststr;
+                        string skuPicText = "";
+                        foreach (string item in liststr)
                         {
-                            if (text14 != "")
+                            if (skuPicText != "")
                             {
-                                text14 = text14 + "*M*-*FG2*" + item;
+                                skuPicText = skuPicText + "*M*-*FG2*" + item;
                                 continue;
                             }
-                            text14 = item;
+                            skuPicText = item;
                         }
-                        dictionary.Add("商品SKU图", text14);
+                        dic.Add("商品SKU图", skuPicText);
                     }
                 }
                 else
                 {
-                    list3 = value;
-                    string text14 = "";
-                    foreach (string item in value)
+                    picPath = liststr;
+                    string skuPicText = "";
+                    foreach (string item in liststr)
                     {
-                        if (text14 != "")
+                        if (skuPicText != "")
                         {
-                            text14 = text14 + "*M*-*FG2*" + item;
+                            skuPicText = skuPicText + "*M*-*FG2*" + item;
                             continue;
                         }
-                        text14 = item;
+                        skuPicText = item;
                     }
-                    dictionary.Add("商品SKU图", text14);
+                    dic.Add("商品SKU图", skuPicText);
                 }
             }
-            else if (value.Count == 1)
+            else if (liststr.Count == 1)
             {
                 // 仅搜索颜色
                 leftStr = "title=\"";
                 rightStr = "\"";
-                // Here value still holds the single block, so value[0] and skuBlocks[0] are the
+                // Here liststr still holds the single block, so liststr[0] and skuBlocks[0] are the
                 // same text.
-                value = BaseTools.str_FindStr(value[0], leftStr, rightStr, 0);
-                list2 = value;
-                string text13 = "";
-                foreach (string item in value)
+                liststr = BaseTools.str_FindStr(liststr[0], leftStr, rightStr, 0);
+                clrlist = liststr;
+                string colorText = "";
+                foreach (string item in liststr)
                 {
-                    if (text13 != "")
+                    if (colorText != "")
                     {
-                        text13 = text13 + "*M*-*FG2*" + item;
+                        colorText = colorText + "*M*-*FG2*" + item;
                         continue;
                     }
-                    text13 = item;
+                    colorText = item;
                 }
-                dictionary.Add("商品颜色", text13);
+                dic.Add("商品颜色", colorText);
                 leftStr = "src=\"";
                 rightStr = "\"";
-                value = BaseTools.str_FindStr(skuBlocks[0], leftStr, rightStr, 0, false, false, false, "http:", "", "60x60", "800x800");
-                list3 = value;
-                string text14 = "";
-                foreach (string item in value)
+                liststr = BaseTools.str_FindStr(skuBlocks[0], leftStr, rightStr, 0, false, false, false, "http:", "", "60x60", "800x800");
+                picPath = liststr;
+                string skuPicText = "";
+                foreach (string item in liststr)
                 {
-                    if (text14 != "")
+                    if (skuPicText != "")
                     {
-                        text14 = text14 + "*M*-*FG2*" + item;
+                        skuPicText = skuPicText + "*M*-*FG2*" + item;
                         continue;
                     }
-                    text14 = item;
+                    skuPicText = item;
                 }
-                dictionary.Add("商品SKU图", text14);
+                dic.Add("商品SKU图", skuPicText);
             }
             leftStr = "\"procon-param";
             rightStr = "<div id=\"J-procon-comment\"";
             // Spaces are stripped from the parameter block, which is why the value marker below is
             // written as "<tdclass" with no space.
-            value = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr, 1, false, false, false, "", "", " ", "");
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr, 1, false, false, false, "", "", " ", "");
             leftStr = "\"name-inner\"><span>";
             rightStr = "</span>";
-            list4 = new List<string>();
-            List<string> list8 = new List<string>();
-            if (value.Count > 0)
+            List<string> names = new List<string>();
+            List<string> values = new List<string>();
+            if (liststr.Count > 0)
             {
-                list4 = BaseTools.str_FindStr(value[0], leftStr, rightStr, 0);
+                names = BaseTools.str_FindStr(liststr[0], leftStr, rightStr, 0);
             }
             leftStr = "<tdclass=\"val\">";
             rightStr = "</td>";
-            if (value.Count > 0)
+            if (liststr.Count > 0)
             {
-                list8 = BaseTools.str_FindStr(value[0], leftStr, rightStr, 0);
+                values = BaseTools.str_FindStr(liststr[0], leftStr, rightStr, 0);
             }
-            // text8 is reused here; the weight it held was already spent building the price URL.
-            text8 = "";
+            string attributes = "";
             // Names and values are paired by index; names past the last value cell are left out.
             // Example: names ["材质","产地"] with values ["棉","上海"] give "材质:棉*M*-*FG2*产地:上海".
-            for (i = 0; i < list4.Count && i < list8.Count; i++)
+            for (int i = 0; i < names.Count && i < values.Count; i++)
             {
-                if (text8 != "")
+                if (attributes != "")
                 {
-                    text8 = text8 + "*M*-*FG2*" + list4[i] + ":" + list8[i];
+                    attributes = attributes + "*M*-*FG2*" + names[i] + ":" + values[i];
                     continue;
                 }
-                text8 = list4[i] + ":" + list8[i];
+                attributes = names[i] + ":" + values[i];
             }
-            dictionary.Add("商品属性", text8);
-            List<string> list10 = new List<string>();
-            // Sizes, colours and SKU pictures go in as separate lists; text2 is the promotion
-            // price and text the original price, and both are empty strings when the price lookup
-            // found nothing.
-            list10 = GetSkuMapStr(list, list2, list3, text2, text);
-            dictionary.Add("商品SKU图构造", string.Join("*M*-*FG2*", list10.ToArray()));
-            return dictionary;
+            dic.Add("商品属性", attributes);
+            // Sizes, colours and SKU pictures go in as separate lists; both prices are empty strings
+            // when the price lookup found nothing.
+            List<string> skuList = GetSkuMapStr(list, clrlist, picPath, promotionPrice, originalPrice);
+            dic.Add("商品SKU图构造", string.Join("*M*-*FG2*", skuList.ToArray()));
+            return dic;
         }
 
         public Dictionary<string, string> Get_ItemInfoByGoodID(string GoodID)
