@@ -39,185 +39,182 @@ namespace TaoBaoTest.PTTools
         /// </summary>
         public Dictionary<string, string> Get_ItemInfo(string GoodPageStr, int Sku0, int IsGoodId_Code, int IsColor_SkuPic)
         {
-            Dictionary<string, string> dictionary = new Dictionary<string, string>();
-            List<string> dictionary2 = new List<string>();
+            Dictionary<string, string> dic = new Dictionary<string, string>();
             List<string> list = new List<string>();
-            List<string> list3 = new List<string>();
-            string text = "";
-            string text2 = "";
+            List<string> clrlist = new List<string>();
+            List<string> picPath = new List<string>();
+            string price = "";
+            string price1 = "";
             string leftStr = "<title>";
             // The title is taken from <title> up to the site suffix "_我本时尚", so that suffix is not
             // part of the stored title.
             string rightStr = "_我本时尚";
-            List<string> list4 = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
-            Dictionary<string, string> result;
-            if (list4.Count > 0)
+            List<string> liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
+            if (liststr.Count > 0)
             {
-                dictionary.Add("商品标题", list4[0]);
+                dic.Add("商品标题", liststr[0]);
             }
             else
             {
-                dictionary.Add("商品存在", "0");
-                result = dictionary;
-                return result;
+                dic.Add("商品存在", "0");
+                return dic;
             }
             leftStr = "编号：&nbsp;";
             rightStr = "<";
-            list4 = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
-            if (list4.Count > 0)
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
+            if (liststr.Count > 0)
             {
-                dictionary.Add("商品货号", list4[0]);
+                dic.Add("商品货号", liststr[0]);
             }
             leftStr = "￥<span style=\"font-size:16px;\">";
             rightStr = "</span>";
-            List<string> list5 = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
+            List<string> pricelist = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
             // Only a current price is read, stored as "商品价格"; a missing price sets the flag
             // "商品原价存在" = "0" rather than a price-missing flag.
-            if (list5.Count > 0)
+            if (pricelist.Count > 0)
             {
-                text = list5[0];
-                dictionary.Add("商品价格", text);
+                price = pricelist[0];
+                dic.Add("商品价格", price);
             }
             else
             {
-                dictionary.Add("商品原价存在", "0");
+                dic.Add("商品原价存在", "0");
             }
             leftStr = "左图开始-->";
             rightStr = "左图结束-->";
-            list4 = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
             leftStr = "<img src=\"upfile";
             rightStr = "\"";
-            if (list4.Count > 0)
+            if (liststr.Count > 0)
             {
                 // Matches begin after "upfile", so the absolute prefix puts that path segment back
                 // on each URL.
-                list4 = BaseTools.str_FindStr(list4[0], leftStr, rightStr, 0, false, false, false, "http://www.wbssfs.com/upfile");
+                liststr = BaseTools.str_FindStr(liststr[0], leftStr, rightStr, 0, false, false, false, "http://www.wbssfs.com/upfile");
             }
             else
             {
-                list4 = BaseTools.str_FindStr("", leftStr, rightStr, 0, false, false, false, "http://www.wbssfs.com/upfile");
+                liststr = BaseTools.str_FindStr("", leftStr, rightStr, 0, false, false, false, "http://www.wbssfs.com/upfile");
             }
-            string text3 = "";
-            foreach (string item in list4)
+            string mainPics = "";
+            foreach (string item in liststr)
             {
-                if (text3 != "")
+                if (mainPics != "")
                 {
-                    text3 = text3 + "*M*-*FG2*" + item;
+                    mainPics = mainPics + "*M*-*FG2*" + item;
                     continue;
                 }
-                text3 = item;
+                mainPics = item;
             }
-            dictionary.Add("商品主图", text3);
+            dic.Add("商品主图", mainPics);
             leftStr = "proc_about_font_1";
             rightStr = "</table>";
-            list4 = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr, 1, false, false, false, "", "", "https:", "http:");
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr, 1, false, false, false, "", "", "https:", "http:");
             leftStr = "src=\"";
             rightStr = "\"";
-            if (list4.Count > 0)
+            if (liststr.Count > 0)
             {
-                list4 = BaseTools.str_FindStr(list4[0], leftStr, rightStr, 0, false, false, false, "http://www.wbssfs.com/", "", "../", "");
+                liststr = BaseTools.str_FindStr(liststr[0], leftStr, rightStr, 0, false, false, false, "http://www.wbssfs.com/", "", "../", "");
             }
             else
             {
-                list4 = BaseTools.str_FindStr("", leftStr, rightStr, 0, false, false, false, "http://www.wbssfs.com/", "", "../", "");
+                liststr = BaseTools.str_FindStr("", leftStr, rightStr, 0, false, false, false, "http://www.wbssfs.com/", "", "../", "");
             }
-            string text4 = "";
-            foreach (string item2 in list4)
+            string detailPics = "";
+            foreach (string item in liststr)
             {
-                if (text4 != "")
+                if (detailPics != "")
                 {
-                    text4 = text4 + "*M*-*FG2*" + item2;
+                    detailPics = detailPics + "*M*-*FG2*" + item;
                     continue;
                 }
-                text4 = item2;
+                detailPics = item;
             }
-            dictionary.Add("商品详情图", text4);
+            dic.Add("商品详情图", detailPics);
             leftStr = "尺码：";
             rightStr = "\">会员资格审核通过后方可进行购物";
-            list4 = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
             leftStr = "<td width=\"30%\" style=\"font-size:16px;\">";
             rightStr = "&nbsp;订购量：";
-            if (list4.Count > 0)
+            if (liststr.Count > 0)
             {
-                list4 = BaseTools.str_FindStr(list4[0], leftStr, rightStr, 0, false, false, false, "", "", "", "");
+                liststr = BaseTools.str_FindStr(liststr[0], leftStr, rightStr, 0, false, false, false, "", "", "", "");
             }
             else
             {
-                list4 = BaseTools.str_FindStr("", leftStr, rightStr, 0, false, false, false, "", "", "", "");
+                liststr = BaseTools.str_FindStr("", leftStr, rightStr, 0, false, false, false, "", "", "", "");
             }
-            dictionary2 = list4;
-            string text5 = "";
-            foreach (string item3 in list4)
+            list = liststr;
+            string sizeText = "";
+            foreach (string item in liststr)
             {
-                if (text5 != "")
+                if (sizeText != "")
                 {
-                    text5 = text5 + "*M*-*FG2*" + item3;
+                    sizeText = sizeText + "*M*-*FG2*" + item;
                 }
                 else
                 {
-                    text5 = item3;
+                    sizeText = item;
                 }
             }
-            dictionary.Add("商品尺码", text5);
+            dic.Add("商品尺码", sizeText);
             leftStr = "颜色：";
             rightStr = "</tr>";
-            list4 = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr);
             leftStr = "name='yanse' value='";
             rightStr = "'";
-            if (list4.Count > 0)
+            if (liststr.Count > 0)
             {
-                list4 = BaseTools.str_FindStr(list4[0], leftStr, rightStr, 0, false, false, false, "", "", "", "");
+                liststr = BaseTools.str_FindStr(liststr[0], leftStr, rightStr, 0, false, false, false, "", "", "", "");
             }
             else
             {
-                list4 = BaseTools.str_FindStr("", leftStr, rightStr, 0, false, false, false, "", "", "", "");
+                liststr = BaseTools.str_FindStr("", leftStr, rightStr, 0, false, false, false, "", "", "", "");
             }
-            list = list4;
-            string text6 = "";
-            foreach (string item4 in list4)
+            clrlist = liststr;
+            string colorText = "";
+            foreach (string item in liststr)
             {
-                if (text6 != "")
+                if (colorText != "")
                 {
-                    text6 = text6 + "*M*-*FG2*" + item4;
+                    colorText = colorText + "*M*-*FG2*" + item;
                     continue;
                 }
-                text6 = item4;
+                colorText = item;
             }
-            dictionary.Add("商品颜色", text6);
+            dic.Add("商品颜色", colorText);
             leftStr = "\"propsul";
             rightStr = "</div>";
             // Spaces are stripped from the property block before each <li> is split.
-            list4 = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr, 1, false, false, false, "", "", " ", "");
+            liststr = BaseTools.str_FindStr(GoodPageStr, leftStr, rightStr, 1, false, false, false, "", "", " ", "");
             leftStr = "<li>";
             rightStr = "</li>";
-            if (list4.Count > 0)
+            if (liststr.Count > 0)
             {
-                list4 = BaseTools.str_FindStr(list4[0], leftStr, rightStr, 0, false, false, false, "", "", "", "");
+                liststr = BaseTools.str_FindStr(liststr[0], leftStr, rightStr, 0, false, false, false, "", "", "", "");
             }
             else
             {
-                list4 = BaseTools.str_FindStr("", leftStr, rightStr, 0, false, false, false, "", "", "", "");
+                liststr = BaseTools.str_FindStr("", leftStr, rightStr, 0, false, false, false, "", "", "", "");
             }
-            string text7 = "";
-            foreach (string item5 in list4)
+            string attributes = "";
+            foreach (string item in liststr)
             {
                 // Splits on the full-width colon "："; only the text before it is kept, so each
                 // attribute holds its name without its value.
-                string[] array = item5.Split('：');
-                if (text7 != "")
+                string[] nameValue = item.Split('：');
+                if (attributes != "")
                 {
-                    text7 = text7 + "*M*-*FG2*" + array[0];
+                    attributes = attributes + "*M*-*FG2*" + nameValue[0];
                     continue;
                 }
-                text7 = array[0];
+                attributes = nameValue[0];
             }
-            dictionary.Add("商品属性", text7);
-            List<string> list6 = new List<string>();
+            dic.Add("商品属性", attributes);
             // Sizes, then colours, go in the first two slots; no SKU pictures are collected, and
-            // text2 is never assigned, so the first price argument is always an empty string.
-            list6 = GetSkuMapStr(dictionary2, list, list3, text2, text);
-            dictionary.Add("商品SKU图构造", string.Join("*M*-*FG2*", list6.ToArray()));
-            return dictionary;
+            // price1 is never assigned, so the first price argument is always an empty string.
+            List<string> skuList = GetSkuMapStr(list, clrlist, picPath, price1, price);
+            dic.Add("商品SKU图构造", string.Join("*M*-*FG2*", skuList.ToArray()));
+            return dic;
         }
 
         public Dictionary<string, string> Get_ItemInfoByGoodID(string GoodID)
