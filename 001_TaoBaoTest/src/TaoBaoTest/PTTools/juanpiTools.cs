@@ -287,23 +287,23 @@ namespace TaoBaoTest.PTTools
 
             //sku图构造
             List<string> skuMapUrllist = new List<string>();
-            List<string> org_sizelist = new List<string>();
+            List<string> org_clrlist = new List<string>();
             // list and clrlist are decoded again here because the joined strings above were built
             // from decoded copies and the lists still hold raw values.
             foreach (var item in clrlist)
             {
                 string jmt = K3CommonTools.Unicode2String(item);
-                org_sizelist.Add(jmt);
+                org_clrlist.Add(jmt);
             }
-            List<string> org_clrlist = new List<string>();
+            List<string> org_sizelist = new List<string>();
             foreach (var item in list)
             {
                 string jmt = K3CommonTools.Unicode2String(item);
-                org_clrlist.Add(jmt);
+                org_sizelist.Add(jmt);
             }
 
            // pic_path is still empty in this tool, and strRegex carries the price.
-           skuMapUrllist= GetSkuMapStr(org_clrlist, org_sizelist, picPath, pic_path, strRegex);
+           skuMapUrllist= GetSkuMapStr(org_sizelist, org_clrlist, picPath, pic_path, strRegex);
             dic.Add("商品SKU图构造", String.Join("*M*-*FG2*",skuMapUrllist.ToArray()));
             return dic;
 
