@@ -171,12 +171,12 @@ namespace TaoBaoTest.PTTools
             string skuurl ="http://m.juanpi.com/shop/getSku?gid=" + GoodId;
             // Sizes, colours and SKU images are not on the page. They come from this second
             // request, which is read as gb2312.
-            string hh = OpenUrl(skuurl, "Get", "", false, null, Encoding.GetEncoding("gb2312"));
+            string skuReply = OpenUrl(skuurl, "Get", "", false, null, Encoding.GetEncoding("gb2312"));
             startStr = "\"ss_av_fvalue\":\"";
             endStr = "\"";
             // Duplicates are dropped on the raw values before Unicode2String runs, so the kept
             // order is the first-seen order in the response.
-            liststr = K3CommonTools.DelRepeatData(PTTools.BaseTools.str_FindStr(hh, startStr, endStr, 0, false, false, false, "", "", "", ""));
+            liststr = K3CommonTools.DelRepeatData(PTTools.BaseTools.str_FindStr(skuReply, startStr, endStr, 0, false, false, false, "", "", "", ""));
             list = liststr;
             //对list进行运算
             string tmp2 = "";//最终采集数据
@@ -195,7 +195,7 @@ namespace TaoBaoTest.PTTools
             dic.Add("商品尺码", tmp2);
             startStr = "\"ss_av_zvalue\":\"";
             endStr = "\"";
-            liststr = K3CommonTools.DelRepeatData(PTTools.BaseTools.str_FindStr(hh, startStr, endStr, 0, false, false, false, "", "", "", ""));
+            liststr = K3CommonTools.DelRepeatData(PTTools.BaseTools.str_FindStr(skuReply, startStr, endStr, 0, false, false, false, "", "", "", ""));
             clrlist = liststr;
             // Colours follow the same pattern as sizes: dedupe, decode, then join.
             string tmp3 = "";//最终采集数据
@@ -214,7 +214,7 @@ namespace TaoBaoTest.PTTools
             dic.Add("商品颜色", tmp3);
             startStr = "\"ss_av_zpic\":\"";
             endStr = "\"";
-            liststr = K3CommonTools.DelRepeatData(PTTools.BaseTools.str_FindStr(hh, startStr, endStr, 0, false, false, false, "", "", "", ""));
+            liststr = K3CommonTools.DelRepeatData(PTTools.BaseTools.str_FindStr(skuReply, startStr, endStr, 0, false, false, false, "", "", "", ""));
             string tmp4 = "";//最终采集数据
             foreach (var item in liststr)
             {
