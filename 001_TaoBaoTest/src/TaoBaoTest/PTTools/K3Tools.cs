@@ -156,26 +156,26 @@ namespace TaoBaoTest.PTTools
             tmp = "";
             if (liststr.Count > 0)
             {
-                var tmplist = liststr[0].Replace("尺码：","").Replace("\n", "").Trim();
+                var sizeText = liststr[0].Replace("尺码：","").Replace("\n", "").Trim();
                 // Size text longer than 50 characters that contains 'm' is split on 'm', and each
                 // non-blank piece keeps its first two characters (a one-character piece is kept
                 // whole). For example, "36 230mm 37 235mm ..." gives pieces that start "36", "37",
                 // and so on.
-                if(tmplist.Length>50 && tmplist.Contains("m"))
+                if(sizeText.Length>50 && sizeText.Contains("m"))
                 {
-                    var dd = tmplist.Split('m');
-                    string ddd = "";
-                    for (int i = 0; i < dd.Length; i++)
+                    var parts = sizeText.Split('m');
+                    string sizeStr = "";
+                    for (int i = 0; i < parts.Length; i++)
                     {
-                        if (dd[i].Trim() != "")
+                        if (parts[i].Trim() != "")
                         {
-                            ddd += dd[i].Trim().Substring(0, Math.Min(2, dd[i].Trim().Length))+",";
+                            sizeStr += parts[i].Trim().Substring(0, Math.Min(2, parts[i].Trim().Length))+",";
                         }
                     }
                     // The trailing comma is removed. The whole result is one list entry, so "商品尺码"
                     // holds a single comma-joined value.
-                    ddd=ddd.Remove(ddd.LastIndexOf(","), 1);
-                    list.Add(ddd);
+                    sizeStr=sizeStr.Remove(sizeStr.LastIndexOf(","), 1);
+                    list.Add(sizeStr);
                 }
                 else
                 {
