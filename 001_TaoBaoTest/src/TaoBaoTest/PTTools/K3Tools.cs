@@ -46,10 +46,10 @@ namespace TaoBaoTest.PTTools
             List<string> clrlist = new List<string>();
             List<string> picPath = new List<string>();
             string strRegex = "";
-            string pic_path = "";
+            string price = "";
 
             //实付款
-            pic_path = dic["商品价格"];
+            price = dic["商品价格"];
             //商品的第一个SKU图
             string startStr = "tb-selected";
             string endStr = "下载记录</a>";
@@ -279,9 +279,9 @@ namespace TaoBaoTest.PTTools
 
             //sku图构造
             List<string> skuMapUrllist = new List<string>();
-            // picPath is never filled in this tool. pic_path carries the price, and strRegex is
+            // picPath is never filled in this tool. price is CommonFind's price, and strRegex is
             // empty.
-            skuMapUrllist = GetSkuMapStr(list, clrlist, picPath, pic_path, strRegex);
+            skuMapUrllist = GetSkuMapStr(list, clrlist, picPath, price, strRegex);
             dic.Add("商品SKU图构造", String.Join("*M*-*FG2*", skuMapUrllist.ToArray()));
             return dic;
 
