@@ -148,11 +148,11 @@ namespace TaoBaoTest.PTTools
             mydic.Add("商品属性", a007);
 
 
-            List<string> b1 = new List<string>();
+            List<string> skuList = new List<string>();
             // mySize is never filled here, so SKU rows depend on colours alone. Here price goes
             // before discount.
-            b1 = GetSkuMapStr(mySize, myColor, mycolorPic, myMerchantprice, mydiscount);
-            mydic.Add("商品SKU图构造", string.Join("*M*-*FG2*", b1.ToArray()));
+            skuList = GetSkuMapStr(mySize, myColor, mycolorPic, myMerchantprice, mydiscount);
+            mydic.Add("商品SKU图构造", string.Join("*M*-*FG2*", skuList.ToArray()));
             return mydic;
         }
     }

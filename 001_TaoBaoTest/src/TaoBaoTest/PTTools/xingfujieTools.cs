@@ -247,11 +247,11 @@ namespace TaoBaoTest.PTTools
             #endregion
             //最后对SKU图的处理
             #region
-            List<string> list2 = new List<string>();
+            List<string> skuMapUrllist = new List<string>();
             // listsize or listcolor may be null here; listsku is always empty, and price stays an
             // empty string, with price1 taken from CommonFind.
-            list2 = GetSkuMapStr(listsize, listcolor, listsku, price1, price);
-            dic.Add("商品SKU图构造", string.Join("*M*-*FG2*", list2.ToArray()));
+            skuMapUrllist = GetSkuMapStr(listsize, listcolor, listsku, price1, price);
+            dic.Add("商品SKU图构造", string.Join("*M*-*FG2*", skuMapUrllist.ToArray()));
             #endregion
             return dic;
         }
