@@ -278,10 +278,9 @@ namespace TaoBaoTest.PTTools
             dic.Add("商品属性", tmp5);
 
             //sku图构造
-            List<string> skuMapUrllist = new List<string>();
             // picPath is never filled in this tool. price is CommonFind's price, and strRegex is
             // empty.
-            skuMapUrllist = GetSkuMapStr(list, clrlist, picPath, price, strRegex);
+            List<string> skuMapUrllist = GetSkuMapStr(list, clrlist, picPath, price, strRegex);
             dic.Add("商品SKU图构造", String.Join("*M*-*FG2*", skuMapUrllist.ToArray()));
             return dic;
 

@@ -247,11 +247,10 @@ namespace TaoBaoTest.PTTools
             #endregion
 
             #region 商品sku表构造
-            List<string> skuList = new List<string>();
             // mycolorPic and mydiscount are never filled on this site, so the SKU rows are built
             // from sizes, colours and the price only. The price goes first, as in bao66Tools and
             // go22mmTools.
-            skuList = GetSkuMapStr(mySize, myColor, mycolorPic, myMerchantprice, mydiscount);
+            List<string> skuList = GetSkuMapStr(mySize, myColor, mycolorPic, myMerchantprice, mydiscount);
             mydic.Add("商品SKU图构造", string.Join("*M*-*FG2*", skuList.ToArray()));
             #endregion
             return mydic;

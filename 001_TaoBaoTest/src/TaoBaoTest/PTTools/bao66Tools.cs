@@ -148,10 +148,9 @@ namespace TaoBaoTest.PTTools
             mydic.Add("商品属性", a007);
 
 
-            List<string> skuList = new List<string>();
             // mySize is never filled here, so SKU rows depend on colours alone. Here price goes
             // before discount.
-            skuList = GetSkuMapStr(mySize, myColor, mycolorPic, myMerchantprice, mydiscount);
+            List<string> skuList = GetSkuMapStr(mySize, myColor, mycolorPic, myMerchantprice, mydiscount);
             mydic.Add("商品SKU图构造", string.Join("*M*-*FG2*", skuList.ToArray()));
             return mydic;
         }

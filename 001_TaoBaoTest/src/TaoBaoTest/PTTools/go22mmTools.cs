@@ -305,10 +305,9 @@ namespace TaoBaoTest.PTTools
             }
             mydic.Add("商品属性", a007);
             #endregion
-            List<string> skuList = new List<string>();
             // Sizes and colours can be empty when no block is found. Colour images are never
             // collected on this site.
-            skuList = GetSkuMapStr(mySize, myColor, mycolorPic, myMerchantprice, mydiscount);
+            List<string> skuList = GetSkuMapStr(mySize, myColor, mycolorPic, myMerchantprice, mydiscount);
             mydic.Add("商品SKU图构造", string.Join("*M*-*FG2*", skuList.ToArray()));
             return mydic;
         }

@@ -288,10 +288,9 @@ namespace TaoBaoTest.PTTools
             #endregion
             #region 商品sku表构造
 
-            List<string> skuList = new List<string>();
             // Discount is passed before merchant price, the same order as in 3e3eTools. The colour
             // images are passed so the SKU rows can carry per-colour pictures.
-            skuList = GetSkuMapStr(mySize, myColor, mycolorPic, mydiscount, myMerchantprice);
+            List<string> skuList = GetSkuMapStr(mySize, myColor, mycolorPic, mydiscount, myMerchantprice);
             mydic.Add("商品SKU图构造", string.Join("*M*-*FG2*", skuList.ToArray()));
             #endregion
             return mydic;

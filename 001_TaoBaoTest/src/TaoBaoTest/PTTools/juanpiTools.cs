@@ -286,7 +286,6 @@ namespace TaoBaoTest.PTTools
             dic.Add("商品属性", tmp5);
 
             //sku图构造
-            List<string> skuMapUrllist = new List<string>();
             List<string> org_clrlist = new List<string>();
             // list and clrlist are decoded again here because the joined strings above were built
             // from decoded copies and the lists still hold raw values.
@@ -303,7 +302,7 @@ namespace TaoBaoTest.PTTools
             }
 
            // pic_path is still empty in this tool, and strRegex carries the price.
-           skuMapUrllist= GetSkuMapStr(org_sizelist, org_clrlist, picPath, pic_path, strRegex);
+           List<string> skuMapUrllist = GetSkuMapStr(org_sizelist, org_clrlist, picPath, pic_path, strRegex);
             dic.Add("商品SKU图构造", String.Join("*M*-*FG2*",skuMapUrllist.ToArray()));
             return dic;
 

@@ -246,10 +246,9 @@ namespace TaoBaoTest.PTTools
             dic.Add("商品属性", tmp);
 
             //sku图构造
-            List<string> skuMapUrllist = new List<string>();
             // picPath stays empty and pic_path stays "", so only sizes, colours and the price feed
             // the SKU entries.
-            skuMapUrllist = GetSkuMapStr(list, clrlist, picPath, pic_path, strRegex);
+            List<string> skuMapUrllist = GetSkuMapStr(list, clrlist, picPath, pic_path, strRegex);
             dic.Add("商品SKU图构造", String.Join("*M*-*FG2*", skuMapUrllist.ToArray()));
 
             return dic;

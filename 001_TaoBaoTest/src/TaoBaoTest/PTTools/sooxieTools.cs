@@ -245,10 +245,9 @@ namespace TaoBaoTest.PTTools
             dic.Add("商品属性", tmp);
 
             //sku图构造
-            List<string> skuMapUrllist = new List<string>();
             // picPath and pic_path are never filled here, so the SKU entries depend only on sizes,
             // colours and the price.
-            skuMapUrllist = GetSkuMapStr(list, clrlist, picPath, pic_path, strRegex);
+            List<string> skuMapUrllist = GetSkuMapStr(list, clrlist, picPath, pic_path, strRegex);
             dic.Add("商品SKU图构造", String.Join("*M*-*FG2*", skuMapUrllist.ToArray()));
 
             return dic;

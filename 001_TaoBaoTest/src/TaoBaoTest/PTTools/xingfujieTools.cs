@@ -247,10 +247,9 @@ namespace TaoBaoTest.PTTools
             #endregion
             //最后对SKU图的处理
             #region
-            List<string> skuMapUrllist = new List<string>();
             // listsize or listcolor may be null here; listsku is always empty, and price stays an
             // empty string, with price1 taken from CommonFind.
-            skuMapUrllist = GetSkuMapStr(listsize, listcolor, listsku, price1, price);
+            List<string> skuMapUrllist = GetSkuMapStr(listsize, listcolor, listsku, price1, price);
             dic.Add("商品SKU图构造", string.Join("*M*-*FG2*", skuMapUrllist.ToArray()));
             #endregion
             return dic;

@@ -270,11 +270,10 @@ namespace TaoBaoTest.PTTools
                 }
             }
             ItemHash.Add("商品属性", AttributeStr);
-            List<string> SkuMapStrArr = new List<string>();
             // Variant combinations are built from the raw size, colour and SKU image lists plus
             // the sale and list prices; first and second stay "" when a price marker was not
             // found.
-            SkuMapStrArr = GetSkuMapStr(Chicun, Color, SkuPic, second, first);
+            List<string> SkuMapStrArr = GetSkuMapStr(Chicun, Color, SkuPic, second, first);
             ItemHash.Add("商品SKU图构造", string.Join("*M*-*FG2*",SkuMapStrArr.ToArray()));
             // Falls back to the title as description when no <h3> text was found; if the title is
             // also missing, neither key is set.
