@@ -38,9 +38,8 @@ namespace TaoBaoTest.PTTools
         public Dictionary<string, string> Get_ItemInfo(string GoodPageStr, int Sku0, int IsGoodId_Code, int IsColor_SkuPic)
         {
             //初始化返回值
-            Dictionary<string, string> dic = new Dictionary<string, string>();
             //通用数据采集
-            dic = CommonFind(GoodPageStr);
+            Dictionary<string, string> dic = CommonFind(GoodPageStr);
             //定义临时集合
             List<string> list = new List<string>();
             List<string> clrlist = new List<string>();

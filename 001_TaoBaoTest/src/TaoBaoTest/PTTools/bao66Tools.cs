@@ -13,9 +13,8 @@ namespace TaoBaoTest.PTTools
 
         Dictionary<string, string> I_PtTools.Get_ItemInfo(string GoodPageStr, int Sku0, int IsGoodId_Code, int IsColor_SkuPic)
         {
-            Dictionary<string, string> mydic = new Dictionary<string, string>(); //描述返回值为字典
+            Dictionary<string, string> mydic = CommonFind(GoodPageStr); //描述返回值为字典
 
-            mydic = CommonFind(GoodPageStr);
             List<string> mySize = new List<string>();//尺码列表
             List<string> myColor = new List<string>();//颜色列表
             List<string> mycolorPic = new List<string>();//颜色图列表

@@ -36,11 +36,10 @@ namespace TaoBaoTest.PTTools
         public Dictionary<string, string> Get_ItemInfo(string GoodPageStr, int Sku0, int IsGoodId_Code, int IsColor_SkuPic)
         {
             //通用查询
-            Dictionary<string, string> dic = new Dictionary<string, string>();
             // CommonFind must already have filled "商品价格", because it is read by indexer below; a
             // missing key throws KeyNotFoundException. The fields added below must not already
             // exist in its result, or Add throws.
-            dic = CommonFind(GoodPageStr);
+            Dictionary<string, string> dic = CommonFind(GoodPageStr);
 
             //自身赋值
             string leftStr = "";
