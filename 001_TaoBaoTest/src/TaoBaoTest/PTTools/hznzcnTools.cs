@@ -158,15 +158,15 @@ namespace TaoBaoTest.PTTools
 
             tb = ">选择尺码";
             te = "立即购买</a>";
-            List<string> myTuple = BaseTools.str_FindStr(GoodPageStr, tb, te, 1, false, false, false, "", "", "", "");
+            List<string> sizeBlock = BaseTools.str_FindStr(GoodPageStr, tb, te, 1, false, false, false, "", "", "", "");
             List<string> a003 = new List<string>();
-            if (myTuple.Count > 0)
+            if (sizeBlock.Count > 0)
             {
                 tb = "sizevalue=\"";
                 te = "\"";
                 // The true flag is passed only here. Duplicates are removed afterwards because
                 // every colour repeats the size list.
-                a003 = BaseTools.str_FindStr(myTuple[0], tb, te, 0, true, false, false, "", "", "", "");
+                a003 = BaseTools.str_FindStr(sizeBlock[0], tb, te, 0, true, false, false, "", "", "", "");
                 a003 = a003.Distinct().ToList();
                 if (a003.Count > 0)
                 {
