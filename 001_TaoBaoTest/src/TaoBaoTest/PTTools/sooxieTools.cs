@@ -100,19 +100,19 @@ namespace TaoBaoTest.PTTools
             // absent.
             if (liststr.Count > 0)
             {
-                string tmp555 = "";//最终采集数据
+                string mainPic = "";//最终采集数据
                 foreach (var item in liststr)
                 {
-                    if (tmp555 != "")
+                    if (mainPic != "")
                     {
-                        tmp555 += "*M*-*FG2*" + item;
+                        mainPic += "*M*-*FG2*" + item;
                     }
                     else
                     {
-                        tmp555 = item;
+                        mainPic = item;
                     }
                 }
-                dic.Add("商品主图", tmp555);
+                dic.Add("商品主图", mainPic);
             }
 
             //详情图
