@@ -23,9 +23,9 @@ namespace TaoBaoTest.PTTools
             List<string> Color = new List<string>();
             List<string> SkuPic = new List<string>();
             //原价
-            string first = "";
+            string orgPrice = "";
             //售价
-            string second = "";
+            string price = "";
             string leaf = "<h1>";
             string leaf0 = "</h1>";
             //商品标题
@@ -63,8 +63,8 @@ namespace TaoBaoTest.PTTools
             parentMats = BaseTools.str_FindStr(GoodPageStr, leaf, leaf0, 1, false, false, false, "", "", "", "");
             if (parentMats.Count > 0)
             {                
-                first = parentMats[0];
-                ItemHash.Add("商品原价", first);
+                orgPrice = parentMats[0];
+                ItemHash.Add("商品原价", orgPrice);
             }
             else
             {
@@ -78,8 +78,8 @@ namespace TaoBaoTest.PTTools
             parentMats = BaseTools.str_FindStr(GoodPageStr, leaf, leaf0, 1, false, false, false, "", "", "", "");
             if (parentMats.Count > 0)
             {              
-                second = parentMats[0];
-                ItemHash.Add("商品价格", second);
+                price = parentMats[0];
+                ItemHash.Add("商品价格", price);
             }
             else
             {
@@ -271,9 +271,9 @@ namespace TaoBaoTest.PTTools
             }
             ItemHash.Add("商品属性", AttributeStr);
             // Variant combinations are built from the raw size, colour and SKU image lists plus
-            // the sale and list prices; first and second stay "" when a price marker was not
+            // the sale and list prices; price and orgPrice stay "" when a price marker was not
             // found.
-            List<string> SkuMapStrArr = GetSkuMapStr(Chicun, Color, SkuPic, second, first);
+            List<string> SkuMapStrArr = GetSkuMapStr(Chicun, Color, SkuPic, price, orgPrice);
             ItemHash.Add("商品SKU图构造", string.Join("*M*-*FG2*",SkuMapStrArr.ToArray()));
             // Falls back to the title as description when no <h3> text was found; if the title is
             // also missing, neither key is set.
