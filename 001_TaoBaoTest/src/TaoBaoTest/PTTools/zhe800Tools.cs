@@ -182,10 +182,10 @@ namespace TaoBaoTest.PTTools
             leaf = "<dl class=\"color clear\">";
             leaf0 = "</ul>";
             parentMats = BaseTools.str_FindStr(GoodPageStr, leaf, leaf0, 1, false, false, false, "", "", "", "");
-            string titleColor = "";
+            string colorBlock = "";
             if (parentMats.Count > 0)
             {
-                titleColor = parentMats[0];
+                colorBlock = parentMats[0];
             }
             leaf = "title=\"";
             leaf0 = "\"";
@@ -215,10 +215,10 @@ namespace TaoBaoTest.PTTools
             leaf = "url(";
             leaf0 = ")";
             string titleSkuPic = "";
-            // Colour swatch URLs are cut from the colour block kept in titleColor, and "33x33" is
-            // swapped for "750x750" so the larger image is stored; with no colour block titleColor
+            // Colour swatch URLs are cut from the colour block kept in colorBlock, and "33x33" is
+            // swapped for "750x750" so the larger image is stored; with no colour block colorBlock
             // is "" and no SKU image key is added.
-            parentMats = BaseTools.str_FindStr(titleColor, leaf, leaf0, 0, false, false, false, "http:", "", "33x33", "750x750");
+            parentMats = BaseTools.str_FindStr(colorBlock, leaf, leaf0, 0, false, false, false, "http:", "", "33x33", "750x750");
             if (parentMats.Count > 0)
             {
                 SkuPic = parentMats;
@@ -273,8 +273,8 @@ namespace TaoBaoTest.PTTools
             // Variant combinations are built from the raw size, colour and SKU image lists plus
             // the sale and list prices; price and orgPrice stay "" when a price marker was not
             // found.
-            List<string> SkuMapStrArr = GetSkuMapStr(Chicun, Color, SkuPic, price, orgPrice);
-            ItemHash.Add("商品SKU图构造", string.Join("*M*-*FG2*",SkuMapStrArr.ToArray()));
+            List<string> SkuMapList = GetSkuMapStr(Chicun, Color, SkuPic, price, orgPrice);
+            ItemHash.Add("商品SKU图构造", string.Join("*M*-*FG2*",SkuMapList.ToArray()));
             // Falls back to the title as description when no <h3> text was found; if the title is
             // also missing, neither key is set.
             if (!ItemHash.ContainsKey("商品描述"))
