@@ -146,14 +146,8 @@ namespace TaoBaoTest.PTTools
             startStr = "尺码：</div>";
             endStr = "</div>";
 
-            // Sizes are each <span> between the "尺码：" label and the next </div>. srcMin keeps the
-            // raw block but is not read afterwards.
+            // Sizes are each <span> between the "尺码：" label and the next </div>.
             liststr = PTTools.BaseTools.str_FindStr(GoodPageStr, startStr, endStr, 1, false, false, false, "", "", "", "");
-            string srcMin = "";
-            if (liststr.Count > 0)
-            {
-                srcMin = liststr[0];
-            }
             startStr = "<span>";
             endStr = "</span>";
             if (liststr.Count > 0)

@@ -147,11 +147,6 @@ namespace TaoBaoTest.PTTools
             startStr = "<ul id=\"size\">";
             endStr = "</ul>";
             liststr = PTTools.BaseTools.str_FindStr(GoodPageStr, startStr, endStr, 1, false, false, false, "", "", "", "");
-            string SizeStr = "";
-            if (liststr.Count > 0)
-            {
-                SizeStr = liststr[0];
-            }
             startStr = ")\">";
             endStr = "</a>";
             if (liststr.Count > 0)
