@@ -52,15 +52,15 @@ namespace TaoBaoTest.PTTools
             List<string> liststr = PTTools.BaseTools.str_FindStr(GoodPageStr, startStr, endStr, 1, false, false, false, "", "", "", "");
             if (liststr.Count > 0)
             {
-                string str = liststr[0];
+                string title = liststr[0];
                 // The page title also contains the article number. Everything from "货号：" on is cut
                 // off, and a title without it is kept whole.
-                int iindex = str.IndexOf("货号：");
-                if (iindex >= 0)
+                int codeStart = title.IndexOf("货号：");
+                if (codeStart >= 0)
                 {
-                    str = str.Substring(0, iindex);
+                    title = title.Substring(0, codeStart);
                 }
-                dic.Add("商品标题", str);
+                dic.Add("商品标题", title);
             }
             else
             {
