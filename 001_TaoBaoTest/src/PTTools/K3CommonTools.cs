@@ -71,8 +71,8 @@ namespace PTTools
             List<string> rows = new List<string>();
             for (int c = 0; c < colorList.Count; c++)
             {
-                int n = colors == null ? -1 : colors.IndexOf(colorList[c]);
-                string pic = colorPics != null && n >= 0 && n < colorPics.Count && !string.IsNullOrEmpty(colorPics[n]) ? colorPics[n] : "--";
+                int colorIndex = colors == null ? -1 : colors.IndexOf(colorList[c]);
+                string pic = colorPics != null && colorIndex >= 0 && colorIndex < colorPics.Count && !string.IsNullOrEmpty(colorPics[colorIndex]) ? colorPics[colorIndex] : "--";
                 foreach (string size in sizeList)
                 {
                     rows.Add((rows.Count + 1) + FG3 + colorList[c].Trim() + FG3 + size.Trim() + FG3 + pic + FG3
@@ -87,8 +87,8 @@ namespace PTTools
         /// </summary>
         private static List<string> NonBlank(List<string> list)
         {
-            List<string> rs = list == null ? new List<string>() : list.Where(v => !string.IsNullOrWhiteSpace(v)).ToList();
-            return rs.Count > 0 ? rs : new List<string> { "--" };
+            List<string> kept = list == null ? new List<string>() : list.Where(v => !string.IsNullOrWhiteSpace(v)).ToList();
+            return kept.Count > 0 ? kept : new List<string> { "--" };
         }
 
         /// <summary>
