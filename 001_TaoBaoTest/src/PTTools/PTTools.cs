@@ -278,10 +278,8 @@ namespace PTTools
             //微店
             else if (GoodUrl.Contains("https://weidian.com"))
             {
-                string GoodId = "";
-                List<string> rs = null;
                 string Start = "itemID=", End = "&";
-                rs = BaseTools.str_FindStr(GoodUrl, Start, End, 1, false,
+                List<string> rs = BaseTools.str_FindStr(GoodUrl, Start, End, 1, false,
                     false, false, "", "", "", "");
                 // When itemID is the last parameter there is no closing "&", so one is appended
                 // and the search repeated. If itemID is missing altogether, rs stays empty and
@@ -376,7 +374,7 @@ namespace PTTools
             string[] ColumnsList = new string[] { "SKU图", "颜色分类", "尺寸规格", "价格", "库存", "商家编码" };
             foreach (string c in ColumnsList)
             {
-                int n = dgv.Columns.Add(c, c);
+                dgv.Columns.Add(c, c);
             }
             try
             {
