@@ -37,7 +37,7 @@ namespace PTTools
             try
             {
                 string LoginUrl = "https://login.taobao.com/member/login.jhtml?redirectURL=https%3A%2F%2Fwww.taobao.com%2F";
-                string ret = OpenUrl(LoginUrl, "get", "", true, null, Encoding.GetEncoding("utf-8"));
+                OpenUrl(LoginUrl, "get", "", true, null, Encoding.GetEncoding("utf-8"));
 
                 HttpWebRequest taobaoRequest = (HttpWebRequest)WebRequest.Create(LoginUrl);
                 //从container中取出登录页的cookie
@@ -69,8 +69,7 @@ namespace PTTools
             {
                 // Failures are returned as the exception message in the same string channel as a
                 // page body. Callers cannot tell the two apart by type.
-                string result = ex.Message;
-                return result;
+                return ex.Message;
             }
 
         }
@@ -937,8 +936,7 @@ namespace PTTools
         public List<UIControl> getExControls(string json)
         {
             //解析参数
-            string u = json;
-            Dictionary<string, object> jsonParams = JsonConvert.DeserializeObject<Dictionary<string, object>>(u);
+            Dictionary<string, object> jsonParams = JsonConvert.DeserializeObject<Dictionary<string, object>>(json);
             //subProps取请求参数的
             if (jsonParams.ContainsKey("subProps") && jsonParams["subProps"] != null && jsonParams["subProps"].ToString() != "{}")
             {
@@ -1512,8 +1510,7 @@ namespace PTTools
             // The post needs the _tb_token_ cookie for the upload host. Without it this throws.
             string _tb_token = cl["_tb_token_"].Value;
             string param = string.Format("dataBody={0}&token={1}", json, _tb_token);
-            string ret = OpenUrl(url, "Post", param, true, null, Encoding.GetEncoding("utf-8"));
-            return ret;
+            return OpenUrl(url, "Post", param, true, null, Encoding.GetEncoding("utf-8"));
         }
 
         /// <summary>
