@@ -389,14 +389,13 @@ namespace PTTools
                 PS.Add("商品属性", sTxt);
             }
 
-            string ss0 = "";
             Str = "var g_config = {";
             End = "}";
-            ss0 = BaseTools.str_FindStr(GoodPageStr, Str, End, 1, true, false, false, "", "", "", "")[0];
-            ss0 = ss0.Replace(" ", "");
+            string g_config = BaseTools.str_FindStr(GoodPageStr, Str, End, 1, true, false, false, "", "", "", "")[0];
+            g_config = g_config.Replace(" ", "");
             Str = "itemId:'";
             End = "',";
-            lsBSource = BaseTools.str_FindStr(ss0, Str, End, 1, false, false, false, "", "", "", "");
+            lsBSource = BaseTools.str_FindStr(g_config, Str, End, 1, false, false, false, "", "", "", "");
             //获取商品货号
             if (PS.ContainsKey("商品属性"))
             {
@@ -431,7 +430,7 @@ namespace PTTools
             //获取商品详情HTML
             Str = "location.protocol==='http:'?'";
             End = "'";
-            lsBSource = BaseTools.str_FindStr(ss0, Str, End, 1, false, false, false, "", "", "", "");
+            lsBSource = BaseTools.str_FindStr(g_config, Str, End, 1, false, false, false, "", "", "", "");
             // The detail URL in g_config is protocol-relative, so "http:" is prepended. All src
             // attributes in the fetched detail HTML are kept as detail images, with no filtering.
             string PageWebUrl = "http:" + lsBSource[0];
