@@ -897,15 +897,15 @@ namespace PTTools
             try
             {
                 string StrUrl = "https://upload.taobao.com/auction/json/reload_cats.htm?sid=" + CategoryID;
-                string c = OpenUrl(StrUrl, "Get", "", true, null, Encoding.GetEncoding("gbk"));
+                string retPage = OpenUrl(StrUrl, "Get", "", true, null, Encoding.GetEncoding("gbk"));
                 // The same endpoint returns brands when its block name is 品牌, and an empty
                 // dictionary otherwise. A repeated brand id throws, and the catch then returns
                 // null.
-                if (c.IndexOf("pName\":\"品牌\"") >= 0)
+                if (retPage.IndexOf("pName\":\"品牌\"") >= 0)
                 {
                     string Str = "{\"spell\"";
                     string End = "}";
-                    List<string> lsB = BaseTools.str_FindStr(c, Str, End, 0, false, false, false, "", "", "", "");
+                    List<string> lsB = BaseTools.str_FindStr(retPage, Str, End, 0, false, false, false, "", "", "", "");
                     foreach (string STR in lsB)
                     {
                         Str = "sid\":\"";
