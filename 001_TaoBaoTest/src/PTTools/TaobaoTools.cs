@@ -1369,31 +1369,31 @@ namespace PTTools
             memoryStream.Close();
 
             //生成httpWebRequest请求
-            HttpWebRequest httpWebRequest2 = (HttpWebRequest)WebRequest.Create(url);
+            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
             //表单就用POST请求
-            httpWebRequest2.Method = "POST";
-            httpWebRequest2.Timeout = 100000;
-            httpWebRequest2.ContentType = "multipart/form-data; boundary=" + boundary;
+            httpWebRequest.Method = "POST";
+            httpWebRequest.Timeout = 100000;
+            httpWebRequest.ContentType = "multipart/form-data; boundary=" + boundary;
             // The whole body is buffered first so that ContentLength is exact before the request
             // stream is opened.
-            httpWebRequest2.ContentLength = tempBuffer.Length;
+            httpWebRequest.ContentLength = tempBuffer.Length;
             // The shared cookie container carries the login session, and without it the upload is
             // not tied to the account.
-            httpWebRequest2.CookieContainer = container;
+            httpWebRequest.CookieContainer = container;
             //post
-            Stream stream = httpWebRequest2.GetRequestStream();
+            Stream stream = httpWebRequest.GetRequestStream();
             //提交数据给服务器
             stream.Write(tempBuffer, 0, tempBuffer.Length);
             stream.Close();
 
             string returnString = "";
-            HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest2.GetResponse();
+            HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
             using (StreamReader httpStreamReader = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding("utf-8")))
             {
                 returnString = httpStreamReader.ReadToEnd();
             }
             httpWebResponse.Close();
-            httpWebRequest2.Abort();
+            httpWebRequest.Abort();
             return returnString;
         }
 
@@ -1466,27 +1466,27 @@ namespace PTTools
             memoryStream.Close();
 
             //生成httpWebRequest请求
-            HttpWebRequest httpWebRequest2 = (HttpWebRequest)WebRequest.Create(url);
+            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
             //表单就用POST请求
-            httpWebRequest2.Method = "POST";
-            httpWebRequest2.Timeout = 100000;
-            httpWebRequest2.ContentType = "multipart/form-data; boundary=" + boundary;
-            httpWebRequest2.ContentLength = tempBuffer.Length;
-            httpWebRequest2.CookieContainer = container;
+            httpWebRequest.Method = "POST";
+            httpWebRequest.Timeout = 100000;
+            httpWebRequest.ContentType = "multipart/form-data; boundary=" + boundary;
+            httpWebRequest.ContentLength = tempBuffer.Length;
+            httpWebRequest.CookieContainer = container;
             //post
-            Stream stream = httpWebRequest2.GetRequestStream();
+            Stream stream = httpWebRequest.GetRequestStream();
             //提交数据给服务器
             stream.Write(tempBuffer, 0, tempBuffer.Length);
             stream.Close();
 
             string returnString = "";
-            HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest2.GetResponse();
+            HttpWebResponse httpWebResponse = (HttpWebResponse)httpWebRequest.GetResponse();
             using (StreamReader httpStreamReader = new StreamReader(httpWebResponse.GetResponseStream(), Encoding.GetEncoding("utf-8")))
             {
                 returnString = httpStreamReader.ReadToEnd();
             }
             httpWebResponse.Close();
-            httpWebRequest2.Abort();
+            httpWebRequest.Abort();
             return returnString;
         }
 
