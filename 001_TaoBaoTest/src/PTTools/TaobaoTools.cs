@@ -1356,7 +1356,7 @@ namespace PTTools
             stringDict.Add("len", "500");
             stringDict.Add("wid", "300");
             //格式化和编码键值对
-            foreach (byte[] formitembytes in stringDict.Keys.Cast<string>().Select(key => string.Format(stringKeyHeader, key, stringDict[key])).Select(formitem => System.Text.Encoding.UTF8.GetBytes(formitem)))
+            foreach (byte[] formitembytes in stringDict.Keys.Select(key => string.Format(stringKeyHeader, key, stringDict[key])).Select(formitem => System.Text.Encoding.UTF8.GetBytes(formitem)))
             {
                 memoryStream.Write(formitembytes, 0, formitembytes.Length);
             }
@@ -1453,7 +1453,7 @@ namespace PTTools
             stringDict.Add("len", "500");
             stringDict.Add("wid", "300");
             //格式化和编码键值对
-            foreach (byte[] formitembytes in stringDict.Keys.Cast<string>().Select(key => string.Format(stringKeyHeader, key, stringDict[key])).Select(formitem => Encoding.UTF8.GetBytes(formitem)))
+            foreach (byte[] formitembytes in stringDict.Keys.Select(key => string.Format(stringKeyHeader, key, stringDict[key])).Select(formitem => Encoding.UTF8.GetBytes(formitem)))
             {
                 memoryStream.Write(formitembytes, 0, formitembytes.Length);
             }
