@@ -1561,25 +1561,25 @@ namespace PTTools
                 id.AppendFormat("https://tadget.taobao.com/redaction/redaction/json.json?&_tb_token_={0}&order_by=0&ignore_cat=1&client_type=&status=0&cat_id=0&page=1&cmd=json_batch_query&_input_charset=utf-8", _tb_token);
 
                 string Content = OpenUrl(id.ToString(), "get", "", true, null, Encoding.GetEncoding("utf-8"));
-                string tmp1 = "pictureId\":\"";
+                string tmp = "pictureId\":\"";
                 string end = "\"";
-                List<string> l1 = BaseTools.str_FindStr(Content, tmp1, end, 0, true, true, true, "", "", "", "");
-                if (l1 == null || l1.Count == 0)
+                List<string> retlist = BaseTools.str_FindStr(Content, tmp, end, 0, true, true, true, "", "", "", "");
+                if (retlist == null || retlist.Count == 0)
                 {
                     break;
                 }
                 id = new System.Text.StringBuilder();
-                foreach (string v1 in l1)
+                foreach (string fileId in retlist)
                 {
                     // The first id is written without a separator, so the list never starts with
                     // "%2C".
                     if (id.ToString() == "")
                     {
-                        id.Append(v1);
+                        id.Append(fileId);
                     }
                     else
                     {
-                        id.Append("%2C" + v1);
+                        id.Append("%2C" + fileId);
                     }
                 }
                 // The ids are joined with "%2C", an already URL-encoded comma, because the id list
