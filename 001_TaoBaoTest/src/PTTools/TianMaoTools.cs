@@ -421,12 +421,12 @@ namespace PTTools
                     found = BaseTools.str_FindStr(block[0], fv, ff2, 0, false, false, false, "", "", "", "");
                     foreach (string b in found)
                     {
-                        string b1 = b.Substring(0, b.IndexOf(";\""));
-                        // 8 is the length of price":", so b2 points at the first digit.
-                        int b2 = b.IndexOf("price\":\"") + 8;
-                        int b3 = b.IndexOf("\"", b2);
-                        string b4 = b.Substring(b2, b3 - b2);
-                        Data_Color.Add(b1, b4);
+                        string StrKey = b.Substring(0, b.IndexOf(";\""));
+                        // 8 is the length of price":", so ID0 points at the first digit.
+                        int ID0 = b.IndexOf("price\":\"") + 8;
+                        int ID1 = b.IndexOf("\"", ID0);
+                        string StrVal = b.Substring(ID0, ID1 - ID0);
+                        Data_Color.Add(StrKey, StrVal);
                     }
                 }
 
@@ -442,19 +442,19 @@ namespace PTTools
                     found = BaseTools.str_FindStr(block[0], fv, ff2, 0, false, false, false, "", "}", "", "");
                     foreach (string b in found)
                     {
-                        string b1 = b.Substring(0, b.IndexOf(";\""));
+                        string StrKey = b.Substring(0, b.IndexOf(";\""));
                         fv = "\"stock\":";
-                        int b2 = b.IndexOf(fv);
+                        int ID0 = b.IndexOf(fv);
                         // Entries without a stock field are skipped. The stock is the raw text up
                         // to the next '}', so "stock":12} gives "12".
-                        if (b2 == -1)
+                        if (ID0 == -1)
                         {
                             continue;
                         }
-                        b2 += fv.Length;
-                        int b3 = b.IndexOf("}", b2);
-                        string b4 = b.Substring(b2, b3 - b2);
-                        Data_stock.Add(b1, b4);
+                        ID0 += fv.Length;
+                        int ID1 = b.IndexOf("}", ID0);
+                        string StrVal = b.Substring(ID0, ID1 - ID0);
+                        Data_stock.Add(StrKey, StrVal);
                     }
                 }
 
@@ -489,17 +489,17 @@ namespace PTTools
                     found = BaseTools.str_FindStr(block[0], fv, ff2, 0, false, false, false, "", "}", "", "");
                     foreach (string b in found)
                     {
-                        string b1 = b.Substring(0, b.IndexOf(";\""));
+                        string StrKey = b.Substring(0, b.IndexOf(";\""));
                         fv = "\"price\":\"";
-                        int b2 = b.IndexOf(fv);
-                        if (b2 == -1)
+                        int ID0 = b.IndexOf(fv);
+                        if (ID0 == -1)
                         {
                             continue;
                         }
-                        b2 += fv.Length;
-                        int b3 = b.IndexOf("\",", b2);
-                        string b4 = b.Substring(b2, b3 - b2);
-                        Data_promo.Add(b1, b4);
+                        ID0 += fv.Length;
+                        int ID1 = b.IndexOf("\",", ID0);
+                        string StrVal = b.Substring(ID0, ID1 - ID0);
+                        Data_promo.Add(StrKey, StrVal);
                     }
                 }
 
