@@ -63,7 +63,7 @@ namespace PTTools
 
             // Keyed by the SKU property path from the price response; the value is that SKU's
             // original price.
-            Dictionary<string, string> Data_Color = new Dictionary<string, string>();
+            Dictionary<string, string> Data_oprice = new Dictionary<string, string>();
 
             // SKU property path mapped to the raw stock text.
             Dictionary<string, string> Data_stock = new Dictionary<string, string>();
@@ -426,7 +426,7 @@ namespace PTTools
                         int ID0 = b.IndexOf("price\":\"") + 8;
                         int ID1 = b.IndexOf("\"", ID0);
                         string StrVal = b.Substring(ID0, ID1 - ID0);
-                        Data_Color.Add(StrKey, StrVal);
+                        Data_oprice.Add(StrKey, StrVal);
                     }
                 }
 
@@ -505,10 +505,10 @@ namespace PTTools
 
                 //自定义规格部分
                 string SKUContent = "";
-                // One row is written per key in Data_Color, so a SKU missing from the
+                // One row is written per key in Data_oprice, so a SKU missing from the
                 // original-price block gets no row.
                 List<double> DataSet = new List<double>();
-                foreach (string s in Data_Color.Keys)
+                foreach (string s in Data_oprice.Keys)
                 {
                     //s 为具体的proID
                     string[] a1 = s.Split(";".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
@@ -571,10 +571,10 @@ namespace PTTools
                     }
                     else
                     {
-                        if (Data_Color.Count > 0 && Data_Color.ContainsKey(s))
+                        if (Data_oprice.Count > 0 && Data_oprice.ContainsKey(s))
                         {
-                            SKUContent = SKUContent + Data_Color[s] + fst_connStr;
-                            DataSet.Add(Convert.ToDouble(Data_Color[s]));
+                            SKUContent = SKUContent + Data_oprice[s] + fst_connStr;
+                            DataSet.Add(Convert.ToDouble(Data_oprice[s]));
                         }
                         else
                         {
@@ -585,10 +585,10 @@ namespace PTTools
 
                     // The second price field prefers the original price and falls back to the
                     // promotion price.
-                    if (Data_Color.Count > 0 && Data_Color.ContainsKey(s))
+                    if (Data_oprice.Count > 0 && Data_oprice.ContainsKey(s))
                     {
-                        SKUContent = SKUContent + Data_Color[s] + fst_connStr;
-                        DataSet.Add(Convert.ToDouble(Data_Color[s]));
+                        SKUContent = SKUContent + Data_oprice[s] + fst_connStr;
+                        DataSet.Add(Convert.ToDouble(Data_oprice[s]));
                     }
                     else
                     {
