@@ -516,7 +516,7 @@ namespace PTTools
                     // each followed by fst_connStr. The row ends with second_connStr and CRLF. A
                     // missing colour, size, swatch or price is written as "--".
                     SKUContent = SKUContent + s + fst_connStr;
-                    string data_value = "";
+                    string colorName = "";
                     if (a1 != null)
                     {
                         // Each part of the key is looked up as a colour or size data-value, first
@@ -524,12 +524,12 @@ namespace PTTools
                         if (Data_type.Count > 0 && Data_type.ContainsKey(a1[0]))
                         {
                             SKUContent = SKUContent + Data_type[a1[0]] + fst_connStr;
-                            data_value = Data_type[a1[0]];
+                            colorName = Data_type[a1[0]];
                         }
                         else if (Data_type.Count > 0 && Data_type.ContainsKey(a1[1]))
                         {
                             SKUContent = SKUContent + Data_type[a1[1]] + fst_connStr;
-                            data_value = Data_type[a1[1]];
+                            colorName = Data_type[a1[1]];
                         }
                         else
                         {
@@ -555,9 +555,9 @@ namespace PTTools
 
                     string img = "--";
                     // The swatch is looked up by colour name, not by id.
-                    if (Data_ColorSKU.ContainsKey(data_value))
+                    if (Data_ColorSKU.ContainsKey(colorName))
                     {
-                        img = Data_ColorSKU[data_value];
+                        img = Data_ColorSKU[colorName];
                     }
                     SKUContent = SKUContent + img + fst_connStr;
 
