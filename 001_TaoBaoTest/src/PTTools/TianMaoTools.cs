@@ -166,38 +166,38 @@ namespace PTTools
                         {
                             fv = "<span";
                             ff2 = "</span>";
-                            string Size_name = BaseTools.str_FindStr(b, fv, ff2, 0, false, false, false, "", "", "", "")[0];
+                            string colorName = BaseTools.str_FindStr(b, fv, ff2, 0, false, false, false, "", "", "", "")[0];
                             // Keeps the text after the first '>', which drops the span's
                             // attributes and leaves the option name.
-                            Size_name = Size_name.Substring(Size_name.IndexOf(">") + 1);
+                            colorName = colorName.Substring(colorName.IndexOf(">") + 1);
 
                             fv = "background:url(";
                             ff2 = "_40x40q90.jpg)";
                             r1 = BaseTools.str_FindStr(b, fv, ff2, 0, false, false, false, "http:", "", "", "");
                             if (Type_s != "")
                             {
-                                Type_s = Type_s + second_connStr + Size_name;
+                                Type_s = Type_s + second_connStr + colorName;
 
                                 // An option without a background image is listed by name only and
                                 // gets no swatch.
                                 if (r1 != null && r1.Count > 0)
                                 {
                                     Type_s = Type_s + fst_connStr + r1[0];
-                                    if (!Data_ColorSKU.ContainsKey(Size_name))
+                                    if (!Data_ColorSKU.ContainsKey(colorName))
                                     {
-                                        Data_ColorSKU.Add(Size_name, r1[0]);
+                                        Data_ColorSKU.Add(colorName, r1[0]);
                                     }
                                 }
                             }
                             else
                             {
-                                Type_s = Size_name;
+                                Type_s = colorName;
                                 if (r1 != null && r1.Count > 0)
                                 {
                                     Type_s = Type_s + fst_connStr + r1[0];
-                                    if (!Data_ColorSKU.ContainsKey(Size_name))
+                                    if (!Data_ColorSKU.ContainsKey(colorName))
                                     {
-                                        Data_ColorSKU.Add(Size_name, r1[0]);
+                                        Data_ColorSKU.Add(colorName, r1[0]);
                                     }
                                 }
                             }
@@ -207,7 +207,7 @@ namespace PTTools
                             string data_value = BaseTools.str_FindStr(b, fv, ff2, 0, false, false, false, "", "", "", "")[0];
                             // data-value is the id the price response uses in its SKU keys.
                             // Dictionary.Add throws if a data-value repeats.
-                            Data_type.Add(data_value, Size_name);
+                            Data_type.Add(data_value, colorName);
                         }
                         // Example: 黑色*M*-*FG3*url1*M*-*FG2*白色, i.e. each name, optionally followed
                         // by its swatch URL. Only the first image list is stored under 颜色, but
