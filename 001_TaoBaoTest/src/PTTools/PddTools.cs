@@ -31,7 +31,7 @@ namespace PTTools
         {
             string cha = "*M*-*FG2*";
             string hang = "*M*-*FG3*";
-            Dictionary<string, string> t = new Dictionary<string, string>();
+            Dictionary<string, string> Dt = new Dictionary<string, string>();
             Dictionary<string, object> pinduoduoJosn = JsonConvert.DeserializeObject<Dictionary<string, object>>(GoodPageStr);
             List<string> pingss = new List<string>();
             foreach (string key in pinduoduoJosn.Keys)
@@ -40,35 +40,35 @@ namespace PTTools
                 {
                     continue;
                 }
-                string keys = pinduoduoJosn[key].ToString();
+                string value = pinduoduoJosn[key].ToString();
                 switch (key)
                 {
                     case "goods_name":
-                        t.Add("商品标题", keys);
+                        Dt.Add("商品标题", value);
                         break;
                     case "goods_desc":
-                        t.Add("商品描述", keys);
+                        Dt.Add("商品描述", value);
                         break;
                     case "goods_id":
-                        t.Add("商品货号", keys);
+                        Dt.Add("商品货号", value);
                         break;
                     case "image_url":
-                        t.Add("商品主图", Helper.HandleXiaoTu(keys));
+                        Dt.Add("商品主图", Helper.HandleXiaoTu(value));
                         break;
                     case "min_on_sale_group_price":
                         // Prices are in cents. Dividing by 100 gives two decimals; for example,
                         // 1990 becomes "19.90". The output uses the current culture's decimal
                         // separator.
-                        t.Add("商品价格", (Convert.ToDouble(keys) / 100).ToString("0.00"));
+                        Dt.Add("商品价格", (Convert.ToDouble(value) / 100).ToString("0.00"));
                         break;
                     case "market_price":
-                        t.Add("商品市场价", (Convert.ToDouble(keys) / 100).ToString("0.00"));
+                        Dt.Add("商品市场价", (Convert.ToDouble(value) / 100).ToString("0.00"));
                         break;
                     case "min_on_sale_normal_price":
-                        t.Add("商品单买价", (Convert.ToDouble(keys) / 100).ToString("0.00"));
+                        Dt.Add("商品单买价", (Convert.ToDouble(value) / 100).ToString("0.00"));
                         break;
                     case "gallery":
-                        List<object> galleryobj = JsonConvert.DeserializeObject<List<object>>(keys);
+                        List<object> galleryobj = JsonConvert.DeserializeObject<List<object>>(value);
                         // The gallery is reversed before it is split, so the images come out in
                         // the opposite order from the source.
                         galleryobj.Reverse();
@@ -104,11 +104,11 @@ namespace PTTools
                                 }
                             }
                         }
-                        t.Add("商品轮播图", shangpinl);
-                        t.Add("商品详情图", gongqingh);
+                        Dt.Add("商品轮播图", shangpinl);
+                        Dt.Add("商品详情图", gongqingh);
                         break;
                     case "sku":
-                        List<object> skuobj = JsonConvert.DeserializeObject<List<object>>(keys);
+                        List<object> skuobj = JsonConvert.DeserializeObject<List<object>>(value);
                         Dictionary<string, string> stylimg = new Dictionary<string, string>();
                         Dictionary<string, string> sizeimg = new Dictionary<string, string>();
 
@@ -188,7 +188,7 @@ namespace PTTools
                             sku_zhenshu += "1";
                             sku_zhenshu = sku_zhenshu + cha + "\r\n";
                         }
-                        t.Add("商品SKU图构造", sku_zhenshu);
+                        Dt.Add("商品SKU图构造", sku_zhenshu);
                         string colr = "";
                         foreach (string stylis in stylimg.Keys)
                         {
@@ -201,7 +201,7 @@ namespace PTTools
                                 colr = colr + cha + stylis + hang + stylimg[stylis];
                             }
                         }
-                        t.Add("颜色", colr);
+                        Dt.Add("颜色", colr);
                         colr = "";
                         foreach (string stylis in sizeimg.Keys)
                         {
@@ -216,11 +216,11 @@ namespace PTTools
                                 colr = colr + "," + stylis;
                             }
                         }
-                        t.Add("尺码", colr);
+                        Dt.Add("尺码", colr);
                         break;
                 }
             }
-            return t;
+            return Dt;
         }
 
         public Dictionary<string, string> Get_ItemInfoByGoodID(string GoodID)
