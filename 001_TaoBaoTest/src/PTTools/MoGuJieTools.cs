@@ -451,10 +451,10 @@ namespace PTTools
                     // matched to variant pictures.
                     if (Dt.ContainsKey("颜色"))
                     {
-                        string A = Dt["颜色"];
-                        if (A.Contains(cha))
+                        string colorStr = Dt["颜色"];
+                        if (colorStr.Contains(cha))
                         {
-                            string[] ya = A.Split(new string[] { cha }, StringSplitOptions.RemoveEmptyEntries);
+                            string[] ya = colorStr.Split(new string[] { cha }, StringSplitOptions.RemoveEmptyEntries);
                             // When SKUTuPian is empty, nothing is added for several colours, so
                             // the original 颜色 value is kept unchanged.
                             if (SKUTuPian.Count > 0)
@@ -474,13 +474,13 @@ namespace PTTools
                         }
                         else
                         {
-                            if (SKUTuPian.ContainsKey(A))
+                            if (SKUTuPian.ContainsKey(colorStr))
                             {
-                                FengeList.Add(A + hang + SKUTuPian[A]);
+                                FengeList.Add(colorStr + hang + SKUTuPian[colorStr]);
                             }
                             else
                             {
-                                FengeList.Add(A + hang);
+                                FengeList.Add(colorStr + hang);
                             }
                         }
                         if (FengeList.Count > 0)
