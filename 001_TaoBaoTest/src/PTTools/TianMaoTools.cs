@@ -373,15 +373,15 @@ namespace PTTools
             block = BaseTools.str_FindStr(descPage, fv, ff2, 0, false, false, false, "", "", "", "");
             string pics = "";
 
-            foreach (string aa in block)
+            foreach (string pic in block)
             {
                 if (pics != "")
                 {
-                    pics = pics + second_connStr + aa;
+                    pics = pics + second_connStr + pic;
                 }
                 else
                 {
-                    pics = aa;
+                    pics = pic;
                 }
 
             }
