@@ -255,11 +255,11 @@ namespace TianMaoTaoBao_WholePage.common
                                             orderTable = SQLiteHelper.QueryData("select * from Order_Info where OrderNo = '" + EscapeSql(orderNumber.order_list_get_response.order_list[j].order_sn) + "' ", Helper.GetValue("Order_Db"));
                                             if (orderTable.Rows.Count == 0)
                                             {
-                                                int num = Helper.Ins_Order_Info(orderModel);
+                                                Helper.Ins_Order_Info(orderModel);
                                             }
                                             else
                                             {
-                                                int num = Helper.Up_Order_Info(orderModel);
+                                                Helper.Up_Order_Info(orderModel);
                                             }
                                         }
                                         catch (Exception ex)
@@ -540,11 +540,11 @@ namespace TianMaoTaoBao_WholePage.common
                                     dt1 = SQLiteHelper.QueryData("select * from Order_Info where OrderNo = '" + EscapeSql(orderNumber.result.pageItems[j].order_sn) + "' ", Helper.GetValue("Order_Db"));
                                     if (dt1.Rows.Count == 0)
                                     {
-                                        int num = Helper.Ins_Order_Info(orderModel);
+                                        Helper.Ins_Order_Info(orderModel);
                                     }
                                     else
                                     {
-                                        int num = Helper.Up_Order_Info(orderModel);
+                                        Helper.Up_Order_Info(orderModel);
                                     }
                                 }
                             }
@@ -623,11 +623,11 @@ namespace TianMaoTaoBao_WholePage.common
                                     dt1 = SQLiteHelper.QueryData("select * from Order_Info where OrderNo = '" + EscapeSql(wkt.result.orderList[j].orderSn) + "' ", Helper.GetValue("Order_Db"));
                                     if (dt1.Rows.Count == 0)
                                     {
-                                        int num = Helper.Ins_Order_Info(orderModel);
+                                        Helper.Ins_Order_Info(orderModel);
                                     }
                                     else
                                     {
-                                        int num = Helper.Up_Order_Info(orderModel);
+                                        Helper.Up_Order_Info(orderModel);
                                     }
                                 }
                             }
@@ -704,7 +704,7 @@ namespace TianMaoTaoBao_WholePage.common
 
                                     // Only OrderNo, AfterSaleState, AfterSaleNumber and Yuliu5 are
                                     // set on the model passed here.
-                                    int num2 = Helper.Up_Order_Info2(orderModel);
+                                    Helper.Up_Order_Info2(orderModel);
                                 }
                             }
                         }
