@@ -161,8 +161,7 @@ namespace TianMaoTaoBao_WholePage.common
                         {
                             for (int l = 0; l < list.Count; l++)
                             {
-                                List<long> li = new List<long>();
-                                li = (List<long>)list[l];
+                                List<long> li = (List<long>)list[l];
 
                                 InterfaceMethod interfaceM = new InterfaceMethod();
                                 // One request per window and page. li holds [start, end] as built
@@ -248,11 +247,10 @@ namespace TianMaoTaoBao_WholePage.common
                                             orderModel.Yuliu3 = "";
                                             orderModel.Yuliu4 = "";
                                             orderModel.Yuliu5 = "";
-                                            DataTable orderTable = new DataTable();
                                             // A lookup on OrderNo decides between insert and update,
                                             // so repeated runs refresh an order instead of duplicating
                                             // it.
-                                            orderTable = SQLiteHelper.QueryData("select * from Order_Info where OrderNo = '" + EscapeSql(orderNumber.order_list_get_response.order_list[j].order_sn) + "' ", Helper.GetValue("Order_Db"));
+                                            DataTable orderTable = SQLiteHelper.QueryData("select * from Order_Info where OrderNo = '" + EscapeSql(orderNumber.order_list_get_response.order_list[j].order_sn) + "' ", Helper.GetValue("Order_Db"));
                                             if (orderTable.Rows.Count == 0)
                                             {
                                                 Helper.Ins_Order_Info(orderModel);
@@ -356,19 +354,17 @@ namespace TianMaoTaoBao_WholePage.common
             {
                 int newTime = 0;
                 int nowTime = 0;
-                DataTable dt = new DataTable();
-                dt = SQLiteHelper.QueryData("select * from Dp_Info  ", Helper.GetValue("Dpshop_Db"));
+                DataTable dt = SQLiteHelper.QueryData("select * from Dp_Info  ", Helper.GetValue("Dpshop_Db"));
                 if (dt.Rows.Count > 0)
                 {
                     int goodsIndex = 0;
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         string mall_id = dt.Rows[i]["ShopId"].ToString();
-                        DataTable dm = new DataTable();
                         // Newest stored ChengTuanTime for this mall comes first. It is passed
                         // through Helper.ShiJianChuoZhuanHuan and GetTimeStamp to become the
                         // window start.
-                        dm = SQLiteHelper.QueryData("select   ChengTuanTime  from Order_Info where Mallid='" + EscapeSql(mall_id) + "'order by ChengTuanTime desc  ", Helper.GetValue("Order_Db"));
+                        DataTable dm = SQLiteHelper.QueryData("select   ChengTuanTime  from Order_Info where Mallid='" + EscapeSql(mall_id) + "'order by ChengTuanTime desc  ", Helper.GetValue("Order_Db"));
                         if (dm.Rows.Count > 0)
                         {
                             newTime = GetTimeStamp(Convert.ToDateTime(Helper.ShiJianChuoZhuanHuan(Convert.ToDouble(dm.Rows[0]["ChengTuanTime"]))));
@@ -535,9 +531,8 @@ namespace TianMaoTaoBao_WholePage.common
                                     orderModel.Yuliu3 = "";
                                     orderModel.Yuliu4 = "";
                                     orderModel.Yuliu5 = "";
-                                    DataTable dt1 = new DataTable();
                                     // Insert or update keyed on OrderNo, as in the other fetchers.
-                                    dt1 = SQLiteHelper.QueryData("select * from Order_Info where OrderNo = '" + EscapeSql(orderNumber.result.pageItems[j].order_sn) + "' ", Helper.GetValue("Order_Db"));
+                                    DataTable dt1 = SQLiteHelper.QueryData("select * from Order_Info where OrderNo = '" + EscapeSql(orderNumber.result.pageItems[j].order_sn) + "' ", Helper.GetValue("Order_Db"));
                                     if (dt1.Rows.Count == 0)
                                     {
                                         Helper.Ins_Order_Info(orderModel);
@@ -571,15 +566,13 @@ namespace TianMaoTaoBao_WholePage.common
             {
                 int newTime = 0;
                 int nowTime = 0;
-                DataTable dt = new DataTable();
-                dt = SQLiteHelper.QueryData("select * from Dp_Info  ", Helper.GetValue("Dpshop_Db"));
+                DataTable dt = SQLiteHelper.QueryData("select * from Dp_Info  ", Helper.GetValue("Dpshop_Db"));
                 if (dt.Rows.Count > 0)
                 {
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         string mall_id = dt.Rows[i]["ShopId"].ToString();
-                        DataTable dm = new DataTable();
-                        dm = SQLiteHelper.QueryData("select   ChengTuanTime  from Order_Info where Mallid='" + EscapeSql(mall_id) + "'order by ChengTuanTime desc  ", Helper.GetValue("Order_Db"));
+                        DataTable dm = SQLiteHelper.QueryData("select   ChengTuanTime  from Order_Info where Mallid='" + EscapeSql(mall_id) + "'order by ChengTuanTime desc  ", Helper.GetValue("Order_Db"));
 
 
                         string cookie = dt.Rows[i]["Cookie"].ToString();
@@ -617,10 +610,9 @@ namespace TianMaoTaoBao_WholePage.common
 
                                     orderModel.FaHuoTime = wkt.result.orderList[j].dueTime.ToString();//发货时间
 
-                                    DataTable dt1 = new DataTable();
                                     // Insert or update keyed on OrderNo; an existing row takes the
                                     // values set above.
-                                    dt1 = SQLiteHelper.QueryData("select * from Order_Info where OrderNo = '" + EscapeSql(wkt.result.orderList[j].orderSn) + "' ", Helper.GetValue("Order_Db"));
+                                    DataTable dt1 = SQLiteHelper.QueryData("select * from Order_Info where OrderNo = '" + EscapeSql(wkt.result.orderList[j].orderSn) + "' ", Helper.GetValue("Order_Db"));
                                     if (dt1.Rows.Count == 0)
                                     {
                                         Helper.Ins_Order_Info(orderModel);
@@ -649,8 +641,7 @@ namespace TianMaoTaoBao_WholePage.common
             {
                 int newTime = 0;
                 int nowTime = 0;
-                DataTable dt = new DataTable();
-                dt = SQLiteHelper.QueryData("select * from Dp_Info  ", Helper.GetValue("Dpshop_Db"));
+                DataTable dt = SQLiteHelper.QueryData("select * from Dp_Info  ", Helper.GetValue("Dpshop_Db"));
                 if (dt.Rows.Count > 0)
                 {
                     for (int i = 0; i < dt.Rows.Count; i++)
@@ -660,10 +651,9 @@ namespace TianMaoTaoBao_WholePage.common
                         string cookie = dt.Rows[i]["Cookie"].ToString();
 
 
-                        DataTable dm = new DataTable();
                         // Window starts at the newest stored ChengTuanTime of this mall, or 30
                         // days back if the mall has no stored orders.
-                        dm = SQLiteHelper.QueryData("select   ChengTuanTime  from Order_Info where Mallid='" + EscapeSql(mall_id) + "'order by ChengTuanTime desc  ", Helper.GetValue("Order_Db"));
+                        DataTable dm = SQLiteHelper.QueryData("select   ChengTuanTime  from Order_Info where Mallid='" + EscapeSql(mall_id) + "'order by ChengTuanTime desc  ", Helper.GetValue("Order_Db"));
                         if (dm.Rows.Count > 0)
                         {
                             newTime = GetTimeStamp(Convert.ToDateTime(Helper.ShiJianChuoZhuanHuan(Convert.ToDouble(dm.Rows[0]["ChengTuanTime"]))));
