@@ -111,10 +111,9 @@ namespace TianMaoTaoBao_WholePage
                 string kd_number = "";
                 string state_kd = "";
                 List<string> Listone = null;
-                DataTable dt_one_users = new DataTable();
                 // Rows with an empty BuyOrderNo are left out. A NULL BuyOrderNo also fails != '',
                 // so those rows are left out too.
-                dt_one_users = common.SQLiteHelper.QueryData("select * from Order_Info where BuyOrderNo!=''  ", Order_Db);
+                DataTable dt_one_users = common.SQLiteHelper.QueryData("select * from Order_Info where BuyOrderNo!=''  ", Order_Db);
                 if (dt_one_users.Rows.Count > 0)
                 {
                     for (int tt = 0; tt < dt_one_users.Rows.Count; tt++)
