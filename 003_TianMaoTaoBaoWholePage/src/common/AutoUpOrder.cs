@@ -81,8 +81,6 @@ namespace TianMaoTaoBao_WholePage.common
                 orderStatus = "1";
                 deliveryType = "1";
             }
-            int startTime = 0;
-            int endTime = 0;
 
             // The window covers the last 24 hours. Helper.zhuanhuanUnix turns both ends into the
             // numbers that GetlistTime splits.
@@ -357,7 +355,6 @@ namespace TianMaoTaoBao_WholePage.common
                 DataTable dt = SQLiteHelper.QueryData("select * from Dp_Info  ", Helper.GetValue("Dpshop_Db"));
                 if (dt.Rows.Count > 0)
                 {
-                    int goodsIndex = 0;
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         string mall_id = dt.Rows[i]["ShopId"].ToString();
@@ -564,8 +561,6 @@ namespace TianMaoTaoBao_WholePage.common
         {
             try
             {
-                int newTime = 0;
-                int nowTime = 0;
                 DataTable dt = SQLiteHelper.QueryData("select * from Dp_Info  ", Helper.GetValue("Dpshop_Db"));
                 if (dt.Rows.Count > 0)
                 {
