@@ -364,16 +364,16 @@ namespace TianMaoTaoBao_WholePage.common
                         DataTable dm = SQLiteHelper.QueryData("select   ChengTuanTime  from Order_Info where Mallid='" + EscapeSql(mall_id) + "'order by ChengTuanTime desc  ", Helper.GetValue("Order_Db"));
                         if (dm.Rows.Count > 0)
                         {
-                            newTime = GetTimeStamp(Convert.ToDateTime(Helper.ShiJianChuoZhuanHuan(Convert.ToDouble(dm.Rows[0]["ChengTuanTime"]))));
-                            nowTime = GetTimeStamp(Convert.ToDateTime(DateTime.Now));
+                            newTime = GetTimeStamp(Helper.ShiJianChuoZhuanHuan(Convert.ToDouble(dm.Rows[0]["ChengTuanTime"])));
+                            nowTime = GetTimeStamp(DateTime.Now);
                         }
                         else
                         {
                             // A mall with no stored orders looks back one day.
                             DateTime time1 = DateTime.Now.AddDays(-1);
                             DateTime time2 = DateTime.Now;
-                            newTime = GetTimeStamp(Convert.ToDateTime(time1));
-                            nowTime = GetTimeStamp(Convert.ToDateTime(time2));
+                            newTime = GetTimeStamp(time1);
+                            nowTime = GetTimeStamp(time2);
                         }
 
                         // Incremented before each request, so the first page asked for is 1. Pages
@@ -651,16 +651,16 @@ namespace TianMaoTaoBao_WholePage.common
                         DataTable dm = SQLiteHelper.QueryData("select   ChengTuanTime  from Order_Info where Mallid='" + EscapeSql(mall_id) + "'order by ChengTuanTime desc  ", Helper.GetValue("Order_Db"));
                         if (dm.Rows.Count > 0)
                         {
-                            newTime = GetTimeStamp(Convert.ToDateTime(Helper.ShiJianChuoZhuanHuan(Convert.ToDouble(dm.Rows[0]["ChengTuanTime"]))));
-                            nowTime = GetTimeStamp(Convert.ToDateTime(DateTime.Now));
+                            newTime = GetTimeStamp(Helper.ShiJianChuoZhuanHuan(Convert.ToDouble(dm.Rows[0]["ChengTuanTime"])));
+                            nowTime = GetTimeStamp(DateTime.Now);
                         }
                         else
                         {
                             DateTime time1 = DateTime.Now.AddDays(-30);
                             DateTime time2 = DateTime.Now;
 
-                            newTime = GetTimeStamp(Convert.ToDateTime(time1));
-                            nowTime = GetTimeStamp(Convert.ToDateTime(time2));
+                            newTime = GetTimeStamp(time1);
+                            nowTime = GetTimeStamp(time2);
                         }
                         string url2 = "https://mms.pinduoduo.com/mercury/afterSales/list";
                         // mall_id is placed in the JSON unquoted, so ShopId must hold digits only.
