@@ -106,8 +106,8 @@ namespace TianMaoTaoBao_WholePage
             try
             {
                 string html = "";
-                string aa = "";
-                string bb = "";
+                string Start = "";
+                string End = "";
                 string kd_number = "";
                 string state_kd = "";
                 List<string> Listone = null;
@@ -146,17 +146,17 @@ namespace TianMaoTaoBao_WholePage
                             else
                             {
                                 html = webBrowser1.GetMainFrame().GetSourceAsync().Result;
-                                aa = "mailNo = \"";
-                                bb = "\"";
+                                Start = "mailNo = \"";
+                                End = "\"";
                                 // Takes the first text between mailNo = " and the next quote. With
                                 // no match, kd_number stays empty.
-                                Listone = BaseTools.str_FindStr(html, aa, bb, 1, false, false, false, "", "", "", "");
+                                Listone = BaseTools.str_FindStr(html, Start, End, 1, false, false, false, "", "", "", "");
                                 if (Listone != null && Listone.Count > 0)
                                 {
                                     kd_number = Listone[0];
                                 }
-                                aa = "cpName = \"";
-                                Listone = BaseTools.str_FindStr(html, aa, bb, 1, false, false, false, "", "", "", "");
+                                Start = "cpName = \"";
+                                Listone = BaseTools.str_FindStr(html, Start, End, 1, false, false, false, "", "", "", "");
                                 if (Listone != null && Listone.Count > 0)
                                 {
                                     state_kd = Listone[0];
