@@ -53,11 +53,9 @@ namespace MoGuJie.AnalysisTools.PTTools
                     // as objects. All five lists are indexed by the same ii, so they stay aligned
                     // only if every sku entry carries title, origin_price, price, stock and img in
                     // matching order and count.
-                    List<string> skuidResult = BaseTools.str_FindStr(Convert.ToString(dynamicResult.result.default_model.sku_properties.sku), "\"title\":", "\"}", 0, true, false, false, "", "", "", "");
+                    List<string> sku_title = BaseTools.str_FindStr(Convert.ToString(dynamicResult.result.default_model.sku_properties.sku), "\"title\":", "\"}", 0, true, false, false, "", "", "", "");
 
-                    // Despite its name, this list holds origin_price values. It later feeds
-                    // originPrice, not an image.
-                    List<string> sku_img = BaseTools.str_FindStr(Convert.ToString(dynamicResult.result.default_model.sku_properties.sku), "\"origin_price\":", "\",", 0, true, false, false, "", "", "", "");
+                    List<string> sku_originprice = BaseTools.str_FindStr(Convert.ToString(dynamicResult.result.default_model.sku_properties.sku), "\"origin_price\":", "\",", 0, true, false, false, "", "", "", "");
                     List<string> sku_price1 = BaseTools.str_FindStr(Convert.ToString(dynamicResult.result.default_model.sku_properties.sku), "\"price\":", "\",", 0, true, false, false, "", "", "", "");
                     List<string> sku_stockcount = BaseTools.str_FindStr(Convert.ToString(dynamicResult.result.default_model.sku_properties.sku), "\"stock\":", "\",", 0, true, false, false, "", "", "", "");
                     string skuImgList = "";
@@ -65,7 +63,7 @@ namespace MoGuJie.AnalysisTools.PTTools
                     // Each pass builds one row of nine fields: color, size, second title part,
                     // image, origin price, price, stock, samesku and hh. Nine SP-terminated fields
                     // except the last, then QL.
-                    for (int ii = 0; ii < skuidResult.Count; ii++)
+                    for (int ii = 0; ii < sku_title.Count; ii++)
                     {
                         // The two branches differ only in whether the new row is appended to the
                         // earlier rows or starts the string. The first row goes through the else
@@ -77,7 +75,7 @@ namespace MoGuJie.AnalysisTools.PTTools
                             // Commas and semicolons are both treated as separators in the title.
                             // For example, a title "红,XL" gives size "红" and Price2 "XL". A title
                             // with no separator gets "--" as its second part.
-                            string tt = skuidResult[ii].Replace(",", ";");
+                            string tt = sku_title[ii].Replace(",", ";");
 
                             string[] ccc = tt.Replace("\"", "").Split(';');
                             if (ccc.Length > 1)
@@ -112,7 +110,7 @@ namespace MoGuJie.AnalysisTools.PTTools
 
                             }
                             Price1 = sku_price1[ii].Replace("\"", "") + SP;
-                            originPrice = sku_img[ii].Replace("\"", "") + SP;
+                            originPrice = sku_originprice[ii].Replace("\"", "") + SP;
 
                             // An empty stock text is written as zero.
                             if (sku_stockcount[ii] == null || sku_stockcount[ii].Replace("\"", "") == "")
@@ -134,7 +132,7 @@ namespace MoGuJie.AnalysisTools.PTTools
 
                             //尺码颜色
                             color = "--" + SP;
-                            string tt = skuidResult[ii].Replace(",", ";");
+                            string tt = sku_title[ii].Replace(",", ";");
 
                             string[] ccc = tt.Replace("\"", "").Split(';');
                             if (ccc.Length > 1)
@@ -162,7 +160,7 @@ namespace MoGuJie.AnalysisTools.PTTools
                                 ssskuImgRes = ss10 + sss[0] + ss11 + SP;
                             }
                             Price1 = sku_price1[ii].Replace("\"", "") + SP;
-                            originPrice = sku_img[ii].Replace("\"", "") + SP;
+                            originPrice = sku_originprice[ii].Replace("\"", "") + SP;
 
                             if (sku_stockcount[ii] == null || sku_stockcount[ii].Replace("\"", "") == "")
                             {
