@@ -101,12 +101,12 @@ namespace MoGuJie.AnalysisTools.PTTools
                             {
                                 // Strips the escaped host and every "2f" sequence, then rebuilds
                                 // an https:...jpg URL from the text between those markers. If no
-                                // such span is found, sss[0] throws and the whole parse aborts.
+                                // such span is found, found[0] throws and the whole parse aborts.
                                 ssskuImgRes = sku_img2[ii].Replace("\"", "").Replace("https3a2f2fsi.geilicdn.com", "").Replace("2f", "");
-                                string ss10 = "https:";
-                                string ss11 = ".jpg";
-                                List<string> sss = BaseTools.str_FindStr(ssskuImgRes, ss10, ss11, 0, true, false, false, "", "", "", "");
-                                ssskuImgRes = ss10 + sss[0] + ss11 + SP;
+                                string Start = "https:";
+                                string End = ".jpg";
+                                List<string> found = BaseTools.str_FindStr(ssskuImgRes, Start, End, 0, true, false, false, "", "", "", "");
+                                ssskuImgRes = Start + found[0] + End + SP;
 
                             }
                             Price1 = sku_price1[ii].Replace("\"", "") + SP;
@@ -154,10 +154,10 @@ namespace MoGuJie.AnalysisTools.PTTools
                             else
                             {
                                 ssskuImgRes = sku_img2[ii].Replace("\"", "").Replace("https3a2f2fsi.geilicdn.com", "").Replace("2f", "");
-                                string ss10 = "https:";
-                                string ss11 = ".jpg";
-                                List<string> sss = BaseTools.str_FindStr(ssskuImgRes, ss10, ss11, 0, true, false, false, "", "", "", "");
-                                ssskuImgRes = ss10 + sss[0] + ss11 + SP;
+                                string Start = "https:";
+                                string End = ".jpg";
+                                List<string> found = BaseTools.str_FindStr(ssskuImgRes, Start, End, 0, true, false, false, "", "", "", "");
+                                ssskuImgRes = Start + found[0] + End + SP;
                             }
                             Price1 = sku_price1[ii].Replace("\"", "") + SP;
                             originPrice = sku_originprice[ii].Replace("\"", "") + SP;
@@ -209,20 +209,20 @@ namespace MoGuJie.AnalysisTools.PTTools
                             if (skuImgList != "")
                             {
                                 ssskuImgRes = sku_img2[ii].Replace("\"", "").Replace("https3a2f2fsi.geilicdn.com", "").Replace("2f", "");
-                                string ss10 = "https:";
-                                string ss11 = ".jpg";
-                                List<string> sss = BaseTools.str_FindStr(ssskuImgRes, ss10, ss11, 0, true, false, false, "", "", "", "");
-                                ssskuImgRes = ss10 + sss[0] + ss11;
+                                string Start = "https:";
+                                string End = ".jpg";
+                                List<string> found = BaseTools.str_FindStr(ssskuImgRes, Start, End, 0, true, false, false, "", "", "", "");
+                                ssskuImgRes = Start + found[0] + End;
                                 skuImgList = skuImgList + QL + ssskuImgRes;
 
                             }
                             else
                             {
                                 ssskuImgRes = sku_img2[ii].Replace("\"", "").Replace("https3a2f2fsi.geilicdn.com", "").Replace("2f", "");
-                                string ss10 = "https:";
-                                string ss11 = ".jpg";
-                                List<string> sss = BaseTools.str_FindStr(ssskuImgRes, ss10, ss11, 0, true, false, false, "", "", "", "");
-                                ssskuImgRes = ss10 + sss[0] + ss11;
+                                string Start = "https:";
+                                string End = ".jpg";
+                                List<string> found = BaseTools.str_FindStr(ssskuImgRes, Start, End, 0, true, false, false, "", "", "", "");
+                                ssskuImgRes = Start + found[0] + End;
                                 skuImgList = ssskuImgRes;
                             }
 
