@@ -29,8 +29,8 @@ namespace MoGuJie.AnalysisTools.PTTools
             // a variant row.
             string QL = "*M*-*FG2*";
             string SP = "*M*-*FG3*";
-            string ss = "";
-            string img2 = "";
+            string mainpic = "";
+            string pics = "";
             Dictionary<string, string> dir = new Dictionary<string, string>();
             try
             {
@@ -414,18 +414,18 @@ namespace MoGuJie.AnalysisTools.PTTools
                     for (int ii = 0; ii < result.result.default_model.item_info.imgs.Count; ii++)
                     {
 
-                        if (ss != "")
+                        if (mainpic != "")
                         {
-                            ss = ss + QL + result.result.default_model.item_info.imgs[ii];
+                            mainpic = mainpic + QL + result.result.default_model.item_info.imgs[ii];
                         }
                         else
                         {
-                            ss = result.result.default_model.item_info.imgs[ii];
+                            mainpic = result.result.default_model.item_info.imgs[ii];
                         }
 
                     }
                 }
-                dir.Add("商品主图", ss);
+                dir.Add("商品主图", mainpic);
                 dir.Add("商品ID", result.result.default_model.item_info.item_id);
                 dir.Add("商品分类ID", result.result.default_model.item_info.bg_category_id);
                 dir.Add("商品库存", result.result.default_model.item_info.stock);
@@ -462,19 +462,19 @@ namespace MoGuJie.AnalysisTools.PTTools
                 // add an empty segment between separators.
                 for (int ii = 0; ii < result_details.result.item_detail.desc_content.Count; ii++)
                 {
-                    if (img2 != "" && img2 != null)
+                    if (pics != "" && pics != null)
                     {
-                        img2 = img2 + QL + result_details.result.item_detail.desc_content[ii].url;
+                        pics = pics + QL + result_details.result.item_detail.desc_content[ii].url;
                     }
                     else
                     {
-                        img2 = result_details.result.item_detail.desc_content[ii].url;
+                        pics = result_details.result.item_detail.desc_content[ii].url;
                     }
 
                 }
 
 
-                dir.Add("商品详情图", img2);
+                dir.Add("商品详情图", pics);
             
 
             }
