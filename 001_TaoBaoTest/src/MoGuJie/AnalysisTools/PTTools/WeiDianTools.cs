@@ -368,8 +368,8 @@ namespace MoGuJie.AnalysisTools.PTTools
                 string origin_price = "";
                 // A price range such as "10-20" is written as "10~20". A single price passes
                 // through unchanged.
-                string[] test = result.result.default_model.item_info.origin_price.Split('-');
-                if (test.Length > 1)
+                string[] originPriceParts = result.result.default_model.item_info.origin_price.Split('-');
+                if (originPriceParts.Length > 1)
                 {
 
                     origin_price = result.result.default_model.item_info.origin_price.Replace("-", "~");
@@ -387,8 +387,8 @@ namespace MoGuJie.AnalysisTools.PTTools
                 // With no special price, the sale price falls back to the original price.
                 if (result.result.default_model.item_info.special_price != null)
                 {
-                    string[] test1 = result.result.default_model.item_info.special_price.Split('-');
-                    if (test1.Length > 1)
+                    string[] specialPriceParts = result.result.default_model.item_info.special_price.Split('-');
+                    if (specialPriceParts.Length > 1)
                     {
 
                         Special_price = result.result.default_model.item_info.special_price.Replace("-", "~");
