@@ -442,14 +442,14 @@ namespace MoGuJie.AnalysisTools.PTTools
                 {
                     if (result_details.result.item_detail.desc_content[0].text.Contains("ISBN编号"))
                     {
-                        string st = result_details.result.item_detail.desc_content[0].text.Replace("ISBN编号：", "ISBN编号:");
+                        string desc = result_details.result.item_detail.desc_content[0].text.Replace("ISBN编号：", "ISBN编号:");
                         // Takes the text after "ISBN编号:" (either colon) up to the next space. The
                         // key is added only when that label and a space after it occur.
-                        List<string> st1 = BaseTools.str_FindStr(st, "ISBN编号:", " ", 0, true, false, false, "", "", "", "");
-                        if (st1.Count > 0)
+                        List<string> found = BaseTools.str_FindStr(desc, "ISBN编号:", " ", 0, true, false, false, "", "", "", "");
+                        if (found.Count > 0)
                         {
-                            string st2 = "ISBN编号:" + st1[0];
-                            dir.Add("商品属性", st2);
+                            string AttrStr = "ISBN编号:" + found[0];
+                            dir.Add("商品属性", AttrStr);
                         }
 
                     }
