@@ -75,17 +75,17 @@ namespace MoGuJie.AnalysisTools.PTTools
                             // Commas and semicolons are both treated as separators in the title.
                             // For example, a title "红,XL" gives size "红" and Price2 "XL". A title
                             // with no separator gets "--" as its second part.
-                            string tt = sku_title[ii].Replace(",", ";");
+                            string title = sku_title[ii].Replace(",", ";");
 
-                            string[] ccc = tt.Replace("\"", "").Split(';');
-                            if (ccc.Length > 1)
+                            string[] titleParts = title.Replace("\"", "").Split(';');
+                            if (titleParts.Length > 1)
                             {
-                                size = ccc[0] + SP;
-                                Price2 = ccc[1] + SP;
+                                size = titleParts[0] + SP;
+                                Price2 = titleParts[1] + SP;
                             }
                             else
                             {
-                                size = ccc[0] + SP;
+                                size = titleParts[0] + SP;
                                 Price2 = "--" + SP;
                             }
 
@@ -132,17 +132,17 @@ namespace MoGuJie.AnalysisTools.PTTools
 
                             //尺码颜色
                             color = "--" + SP;
-                            string tt = sku_title[ii].Replace(",", ";");
+                            string title = sku_title[ii].Replace(",", ";");
 
-                            string[] ccc = tt.Replace("\"", "").Split(';');
-                            if (ccc.Length > 1)
+                            string[] titleParts = title.Replace("\"", "").Split(';');
+                            if (titleParts.Length > 1)
                             {
-                                size = ccc[0] + SP;
-                                Price2 = ccc[1] + SP;
+                                size = titleParts[0] + SP;
+                                Price2 = titleParts[1] + SP;
                             }
                             else
                             {
-                                size = ccc[0] + SP;
+                                size = titleParts[0] + SP;
                                 Price2 = "--" + SP;
 
                             }
