@@ -167,70 +167,70 @@ namespace TianMaoTaoBao_WholePage.common
                                 string listReturn = interfaceM.GetChengTuanOrder(orderStatus, deliveryType,
                                     li[0].ToString(), li[1].ToString(), pageNumber.ToString(), qitaID);
 
-                                AutoUpOrder.OrderInfo orderNumber = JsonConvert.DeserializeObject<AutoUpOrder.OrderInfo>(listReturn);
+                                AutoUpOrder.OrderInfo orderList = JsonConvert.DeserializeObject<AutoUpOrder.OrderInfo>(listReturn);
 
                                 // A missing or empty order_list counts as a failed reply and is
                                 // checked below for expiry messages.
-                                if (orderNumber.order_list_get_response != null && orderNumber.order_list_get_response.order_list != null && orderNumber.order_list_get_response.order_list.Length != 0)
+                                if (orderList.order_list_get_response != null && orderList.order_list_get_response.order_list != null && orderList.order_list_get_response.order_list.Length != 0)
                                 {
-                                    for (int j = 0; j < orderNumber.order_list_get_response.order_list.Length; j++)
+                                    for (int j = 0; j < orderList.order_list_get_response.order_list.Length; j++)
                                     {
                                         try
                                         {
                                             Model.OrderModel orderModel = new Model.OrderModel();
-                                            orderModel.OrderNo = orderNumber.order_list_get_response.order_list[j].order_sn;//订单编号
+                                            orderModel.OrderNo = orderList.order_list_get_response.order_list[j].order_sn;//订单编号
                                             // Only the first item of each order is stored. An order
                                             // with an empty item_list throws here and is skipped.
-                                            orderModel.GoodsID = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_id.ToString();//商品编号
-                                            orderModel.GoodsName = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_name;//产品名称
+                                            orderModel.GoodsID = orderList.order_list_get_response.order_list[j].item_list[0].goods_id.ToString();//商品编号
+                                            orderModel.GoodsName = orderList.order_list_get_response.order_list[j].item_list[0].goods_name;//产品名称
                                             orderModel.ShopName = dt.Rows[i]["ShopName"].ToString();//店铺名称
                                             orderModel.Mallid = mall_id;//店铺ID
-                                            orderModel.Spec1 = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_spec;
-                                            orderModel.Number = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_count.ToString();//数量
-                                            orderModel.Price = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_price.ToString();//单价
+                                            orderModel.Spec1 = orderList.order_list_get_response.order_list[j].item_list[0].goods_spec;
+                                            orderModel.Number = orderList.order_list_get_response.order_list[j].item_list[0].goods_count.ToString();//数量
+                                            orderModel.Price = orderList.order_list_get_response.order_list[j].item_list[0].goods_price.ToString();//单价
 
-                                            orderModel.Thumb_url = orderNumber.order_list_get_response.order_list[j].item_list[0].goods_img;//缩略图
+                                            orderModel.Thumb_url = orderList.order_list_get_response.order_list[j].item_list[0].goods_img;//缩略图
 
                                             // order_status 1 is stored as "2" and 2 as "3". Any other
                                             // value leaves OrderState at the model's default.
-                                            if (orderNumber.order_list_get_response.order_list[j].order_status.ToString() == "1")
+                                            if (orderList.order_list_get_response.order_list[j].order_status.ToString() == "1")
                                             {
                                                 orderModel.OrderState = "2";
                                             }
-                                            else if (orderNumber.order_list_get_response.order_list[j].order_status.ToString() == "2")
+                                            else if (orderList.order_list_get_response.order_list[j].order_status.ToString() == "2")
                                             {
                                                 orderModel.OrderState = "3";
                                             }
 
                                             // after_sales_status 1 is stored as "0"; every other value
                                             // is copied as is.
-                                            if (orderNumber.order_list_get_response.order_list[j].after_sales_status.ToString() == "1")
+                                            if (orderList.order_list_get_response.order_list[j].after_sales_status.ToString() == "1")
                                             {
                                                 orderModel.AfterSaleState = "0";
                                             }
                                             else
                                             {
-                                                orderModel.AfterSaleState = orderNumber.order_list_get_response.order_list[j].after_sales_status.ToString();//售后状态
+                                                orderModel.AfterSaleState = orderList.order_list_get_response.order_list[j].after_sales_status.ToString();//售后状态
                                             }
 
                                             orderModel.AfterSaleNumber = "";//售后编号
-                                            orderModel.ReceiverPeople = orderNumber.order_list_get_response.order_list[j].receiver_name;//收货人
+                                            orderModel.ReceiverPeople = orderList.order_list_get_response.order_list[j].receiver_name;//收货人
 
-                                            orderModel.ReceiverPhone = orderNumber.order_list_get_response.order_list[j].receiver_phone;//收货人手机号
+                                            orderModel.ReceiverPhone = orderList.order_list_get_response.order_list[j].receiver_phone;//收货人手机号
                                             // Province, city, town and street address are joined by
                                             // single spaces. A null part adds nothing, which leaves a
                                             // doubled space.
-                                            orderModel.ReceiverAddress = orderNumber.order_list_get_response.order_list[j].province + " " + orderNumber.order_list_get_response.order_list[j].city + " " + orderNumber.order_list_get_response.order_list[j].town + " " + orderNumber.order_list_get_response.order_list[j].receiver_address;//收货地址  
+                                            orderModel.ReceiverAddress = orderList.order_list_get_response.order_list[j].province + " " + orderList.order_list_get_response.order_list[j].city + " " + orderList.order_list_get_response.order_list[j].town + " " + orderList.order_list_get_response.order_list[j].receiver_address;//收货地址  
 
-                                            orderModel.GoodsNo = orderNumber.order_list_get_response.order_list[j].item_list[0].outer_goods_id;
+                                            orderModel.GoodsNo = orderList.order_list_get_response.order_list[j].item_list[0].outer_goods_id;
                                             // pay_time and last_ship_time arrive as date strings,
                                             // parsed with the current culture and stored as seconds
                                             // from GetTimeStamp.
-                                            orderModel.ChengTuanTime = GetTimeStamp(Convert.ToDateTime(orderNumber.order_list_get_response.order_list[j].pay_time)).ToString();//成交时间
+                                            orderModel.ChengTuanTime = GetTimeStamp(Convert.ToDateTime(orderList.order_list_get_response.order_list[j].pay_time)).ToString();//成交时间
 
-                                            orderModel.FaHuoTime = GetTimeStamp(Convert.ToDateTime(orderNumber.order_list_get_response.order_list[j].last_ship_time)).ToString();//发货时间
+                                            orderModel.FaHuoTime = GetTimeStamp(Convert.ToDateTime(orderList.order_list_get_response.order_list[j].last_ship_time)).ToString();//发货时间
 
-                                            orderModel.PddRemake = orderNumber.order_list_get_response.order_list[j].remark;//订单备注
+                                            orderModel.PddRemake = orderList.order_list_get_response.order_list[j].remark;//订单备注
                                             orderModel.LocalRemake = "";//本地备注
                                             orderModel.BuyOrderNo = "";//采购订单
                                             orderModel.PurchasingAccount = "";//采购账户
@@ -248,7 +248,7 @@ namespace TianMaoTaoBao_WholePage.common
                                             // A lookup on OrderNo decides between insert and update,
                                             // so repeated runs refresh an order instead of duplicating
                                             // it.
-                                            DataTable orderTable = SQLiteHelper.QueryData("select * from Order_Info where OrderNo = '" + EscapeSql(orderNumber.order_list_get_response.order_list[j].order_sn) + "' ", Helper.GetValue("Order_Db"));
+                                            DataTable orderTable = SQLiteHelper.QueryData("select * from Order_Info where OrderNo = '" + EscapeSql(orderList.order_list_get_response.order_list[j].order_sn) + "' ", Helper.GetValue("Order_Db"));
                                             if (orderTable.Rows.Count == 0)
                                             {
                                                 Helper.Ins_Order_Info(orderModel);
@@ -262,7 +262,7 @@ namespace TianMaoTaoBao_WholePage.common
                                         {
                                             // An order that can't be read (no items, a time that doesn't parse) is
                                             // noted and skipped; the rest of the page and the other shops go on.
-                                            errorStr = errorStr + "订单：" + orderNumber.order_list_get_response.order_list[j].order_sn + "," + ex.Message + "\r\n";
+                                            errorStr = errorStr + "订单：" + orderList.order_list_get_response.order_list[j].order_sn + "," + ex.Message + "\r\n";
                                         }
                                     }
                                 }
@@ -284,7 +284,7 @@ namespace TianMaoTaoBao_WholePage.common
                                 }
                                 // A window with more orders than one page holds is asked again for
                                 // its next page; the next window starts at page 1.
-                                if (orderNumber.order_list_get_response != null && orderNumber.order_list_get_response.has_next)
+                                if (orderList.order_list_get_response != null && orderList.order_list_get_response.has_next)
                                 {
                                     pageNumber++;
                                     l--;
@@ -391,7 +391,7 @@ namespace TianMaoTaoBao_WholePage.common
                             // One-second pause after each list request. BaseTools.wait keeps
                             // pumping window messages meanwhile.
                             BaseTools.wait(1);
-                            ChildForm2.OrderList_Model orderNumber = JsonConvert.DeserializeObject<ChildForm2.OrderList_Model>(dataJson);
+                            ChildForm2.OrderList_Model orderList = JsonConvert.DeserializeObject<ChildForm2.OrderList_Model>(dataJson);
                             // An expired session returns from the whole method, so shops later in
                             // Dp_Info are not fetched in this run.
                             if (dataJson.Contains("会话已过期"))
@@ -401,60 +401,60 @@ namespace TianMaoTaoBao_WholePage.common
 
                             // Paging ends for this shop when a page is empty or success is false.
                             // The next shop then starts at page 1.
-                            if (orderNumber.success)
+                            if (orderList.success)
                             {
-                                if (orderNumber.result.pageItems.Length == 0)//有时会发生该页码没有数据的情况,无法获取还有没有下一页
+                                if (orderList.result.pageItems.Length == 0)//有时会发生该页码没有数据的情况,无法获取还有没有下一页
                                 {
                                     break;
                                 }
 
-                                for (int j = 0; j < orderNumber.result.pageItems.Length; j++)
+                                for (int j = 0; j < orderList.result.pageItems.Length; j++)
                                 {
                                     Model.OrderModel orderModel = new Model.OrderModel();
-                                    orderModel.OrderNo = orderNumber.result.pageItems[j].order_sn;//订单编号
-                                    orderModel.GoodsID = orderNumber.result.pageItems[j].goods_id.ToString();//商品编号
-                                    orderModel.GoodsName = orderNumber.result.pageItems[j].goods_name;//产品名称
+                                    orderModel.OrderNo = orderList.result.pageItems[j].order_sn;//订单编号
+                                    orderModel.GoodsID = orderList.result.pageItems[j].goods_id.ToString();//商品编号
+                                    orderModel.GoodsName = orderList.result.pageItems[j].goods_name;//产品名称
                                     orderModel.ShopName = (dt.Rows[i]["ShopName"]).ToString();//店铺名称
-                                    orderModel.Mallid = orderNumber.result.pageItems[j].mall_id.ToString();//MallID
-                                    orderModel.Spec1 = orderNumber.result.pageItems[j].spec;
-                                    orderModel.Number = orderNumber.result.pageItems[j].goods_number.ToString();//数量
-                                    decimal goods_price = Convert.ToDecimal(orderNumber.result.pageItems[j].goods_price);
-                                    int goods_number = orderNumber.result.pageItems[j].goods_number;
+                                    orderModel.Mallid = orderList.result.pageItems[j].mall_id.ToString();//MallID
+                                    orderModel.Spec1 = orderList.result.pageItems[j].spec;
+                                    orderModel.Number = orderList.result.pageItems[j].goods_number.ToString();//数量
+                                    decimal goods_price = Convert.ToDecimal(orderList.result.pageItems[j].goods_price);
+                                    int goods_number = orderList.result.pageItems[j].goods_number;
                                     // goods_price is divided by 100 and multiplied by the
                                     // quantity: 1990 with 2 units stores 39.8.
                                     orderModel.Price = ((goods_price / 100) * goods_number).ToString();//单价
 
-                                    orderModel.Thumb_url = orderNumber.result.pageItems[j].thumb_url;//缩略图
+                                    orderModel.Thumb_url = orderList.result.pageItems[j].thumb_url;//缩略图
 
-                                    orderModel.OrderState = orderNumber.result.pageItems[j].status.ToString();//订单状态
+                                    orderModel.OrderState = orderList.result.pageItems[j].status.ToString();//订单状态
                                     // A null after-sales status or id is stored as "0" and ""
                                     // respectively.
-                                    if (orderNumber.result.pageItems[j].after_sales_status == null)
+                                    if (orderList.result.pageItems[j].after_sales_status == null)
                                     {
                                         orderModel.AfterSaleState = "0";
                                     }
                                     else
                                     {
-                                        orderModel.AfterSaleState = orderNumber.result.pageItems[j].after_sales_status.ToString();
+                                        orderModel.AfterSaleState = orderList.result.pageItems[j].after_sales_status.ToString();
                                     }
 
-                                    if (orderNumber.result.pageItems[j].after_sales_id == null)
+                                    if (orderList.result.pageItems[j].after_sales_id == null)
                                     {
                                         orderModel.AfterSaleNumber = "";
                                     }
                                     else
                                     {
-                                        orderModel.AfterSaleNumber = orderNumber.result.pageItems[j].after_sales_id.ToString();//售后编号
+                                        orderModel.AfterSaleNumber = orderList.result.pageItems[j].after_sales_id.ToString();//售后编号
                                     }
 
 
-                                    orderModel.ReceiverPeople = orderNumber.result.pageItems[j].receive_name;//收货人
+                                    orderModel.ReceiverPeople = orderList.result.pageItems[j].receive_name;//收货人
 
 
 
                                     //获取发货信息
                                     string url1 = "https://mms.pinduoduo.com/mars/shop/orderDetail";
-                                    string data1 = "{\"orderSn\":\"" + orderNumber.result.pageItems[j].order_sn + "\",\"source\":\"MMS\"}";
+                                    string data1 = "{\"orderSn\":\"" + orderList.result.pageItems[j].order_sn + "\",\"source\":\"MMS\"}";
                                     string referer1 = "";
 
                                     // One detail request per order, followed by another one-second
@@ -480,14 +480,14 @@ namespace TianMaoTaoBao_WholePage.common
                                         ? orderDealt.result.province_name + " " + orderDealt.result.city_name + " " + orderDealt.result.district_name + " " + orderDealt.result.shipping_address
                                         : "";//收货地址  
 
-                                    orderModel.GoodsNo = orderNumber.result.pageItems[j].out_goods_sn;
-                                    orderModel.ChengTuanTime = orderNumber.result.pageItems[j].pay_time.ToString();//成交时间
+                                    orderModel.GoodsNo = orderList.result.pageItems[j].out_goods_sn;
+                                    orderModel.ChengTuanTime = orderList.result.pageItems[j].pay_time.ToString();//成交时间
 
-                                    orderModel.FaHuoTime = orderNumber.result.pageItems[j].promise_shipping_time.ToString();//发货时间
+                                    orderModel.FaHuoTime = orderList.result.pageItems[j].promise_shipping_time.ToString();//发货时间
 
                                     //获取商品备注
                                     string url2 = "https://mms.pinduoduo.com/mars/shop/getNoteList";
-                                    string data2 = "{\"orderSn\":\"" + orderNumber.result.pageItems[j].order_sn + "\"}";
+                                    string data2 = "{\"orderSn\":\"" + orderList.result.pageItems[j].order_sn + "\"}";
                                     string referer2 = "https://mms.pinduoduo.com/orders/list";
 
                                     string remake = HttpHelper.HttpPost88(url2, data2, "", cookie, referer2, "");
@@ -529,7 +529,7 @@ namespace TianMaoTaoBao_WholePage.common
                                     orderModel.Yuliu4 = "";
                                     orderModel.Yuliu5 = "";
                                     // Insert or update keyed on OrderNo, as in the other fetchers.
-                                    DataTable dt1 = SQLiteHelper.QueryData("select * from Order_Info where OrderNo = '" + EscapeSql(orderNumber.result.pageItems[j].order_sn) + "' ", Helper.GetValue("Order_Db"));
+                                    DataTable dt1 = SQLiteHelper.QueryData("select * from Order_Info where OrderNo = '" + EscapeSql(orderList.result.pageItems[j].order_sn) + "' ", Helper.GetValue("Order_Db"));
                                     if (dt1.Rows.Count == 0)
                                     {
                                         Helper.Ins_Order_Info(orderModel);
